@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class SceneInfo : ScriptableObject
+{
+	public string sceneName;
+	public int[] sequenceZones;
+	public int[] sequenceTypeOfEnemy;
+	public int[] lives;
+}

@@ -1,0 +1,43 @@
+using UnityEngine;
+
+public class ShootButtonBehavior : MonoBehaviour {
+
+	// for ingame shooting
+    private PlayerController _playerController;
+    private Camera _mainCamera;
+
+	// Use this for initialization
+	void Start () {
+	    _playerController = GameObject.Find("CameraPrefab/Main Camera").GetComponent<PlayerController>();
+	    _mainCamera = Camera.main;
+	}
+		
+	// Update is called once per frame
+	void Update () {		
+	}
+	
+	void OnPress (bool pressed)
+	{
+	    if (pressed)
+		{
+	        Ray ray = _mainCamera.ViewportPointToRay(new Vector3(0.5f, 0.5f, 0f));
+	        RaycastHit hit;
+
+	        GameObject target = null;
+	        if (Physics.Raycast(ray, out hit))
+	        {
+	            target = hit.collider.gameObject;
+	        }
+
+	        if (target == null)
+	        {
+	            _playerController.SendMessage("Shoot");
+	        }
+	        else
+	        {
+	            _playerController.SendMessage("ShootAtTarget", target);
+	        }
+	    }
+	}
+
+}

@@ -1,0 +1,9 @@
+/*
+ * Declares an internal class TempScriptBin that has no members.
+ */
+using UnityEngine;
+
+internal class TempScriptBin
+{
+
+}
