@@ -272,7 +272,7 @@ public class AudioController : MonoBehaviour {
 		AudioSource[] sources = (AudioSource[])extraAudioLibrary[sourceName];
 		if (sources != null && sources.Length > 0) {
 			int len = sources.Length;
-			System.Random rnd = new System.Random((int)Time.deltaTime);
+			System.Random rnd = new System.Random(System.Environment.TickCount);
 			int rand = rnd.Next(len);
 			return sources[rand];
 		}

@@ -69,7 +69,7 @@ public class BossBehavior : SoldierBehavior, IDamagable
 	/// </summary>
 	/// <param name="baseDamage">Amount of damage.</param>
 	/// <param name="dmgType">Type of damage.</param>
-	public virtual void ApplyDamage(float baseDamage, DamageType dmgType)
+	public override void ApplyDamage(float baseDamage, DamageType dmgType)
 	{
 		int index = (int) dmgType.GetDmgType();
 		if (_maxResDict[index] == true)

@@ -5,6 +5,9 @@ using UnityEngine;
 /// </summary>
 public abstract class DamageType
 {
+	// Indexes the resistance arrays: skill, projectile, explosion.
+	public enum DmgType { DMGTYPE_SKILL = 0, DMGTYPE_PROJ = 1, DMGTYPE_EXPL = 2 }
+
 	/// <summary>
 	/// Calcs the damage depending on the resistances that an enemy has to a certain damage type.
 	/// </summary>

@@ -89,7 +89,7 @@ public class PhaseBehavior: BossBehavior
             {
                 if (s.IsEnabled())
                 {
-                    s.energyWavePrefab.SetActive(active);
+                    s.energyWavePrefab.SetActive(true);
                     if (tempRecoverTime < 2.74f)
                     {
                         s.GetMaterial().SetFloat("_ambrosia_flow_factor", startAmbrosia);

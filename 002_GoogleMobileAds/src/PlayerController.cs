@@ -491,7 +491,7 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 	
 	protected void OnHUDEvent(HUDEvent hudEvent) {
 		HUDEvent.EventType eventType = hudEvent.GetEventType();
-		if(eventType == HUDEvent.EventType.SHOOT) {
+		if(eventType == HUDEvent.EventType.SHOT) {
 			if(hudEvent.GetFlag())
                 _currentWeapon.Shoot(_screenCenter);
 		}

@@ -74,7 +74,7 @@ public class SceneItemBehavior : SpawnBehavior, IDamagable {
 
 	public void ApplyDamage(float baseDamage, DamageType dmgType)
 	{
-		if(dmgType.GetDmgType() == DamageType.Type.NonAggressor)
+		if(dmgType.GetDmgType() == DamageType.DmgType.DMGTYPE_EXPL)
 		{
 			return;
 		}

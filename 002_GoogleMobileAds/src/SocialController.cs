@@ -63,7 +63,7 @@ public class SocialController : MonoBehaviour {
 
     private void Awake()
     {
-        SceneController sc = SceneController.Instance;
+        SocialController sc = SocialController.Instance;
         //SocialController evaluates:
         //  1st awake if sc == this then it has the ownership of all references
         //  2nd awake if sc != this then it must destroy itself

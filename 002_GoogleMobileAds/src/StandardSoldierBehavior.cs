@@ -102,7 +102,7 @@ public class StandardSoldierBehavior : SoldierBehavior, IDamagable
             {
                 _audio.Play("enemyShieldHit", false, 0.0f, -1.0f);
 
-                if (dmgType.GetDmgType() == DamageType.DmgType.EXP) return;
+                if (dmgType.GetDmgType() == DamageType.DmgType.DMGTYPE_EXPL) return;
 
                 ShieldImpactEffect();
 

@@ -218,7 +218,7 @@ public class TelemetricStatsSession : MonoBehaviour {
 
 		// Send request
 		json.SendBatchedRequests(_url, requests, true, "communication", delegate(JSONRPC.ERROR error, JSONArray responses) {
-			if (error == JSONRPC.ERROR.OK) {
+			if (error == JSONRPC.ERROR.SUCCESS) {
 				// Parse responses
 				string[] results = JSONRPC.ParseBatchedResult(responses);
 				

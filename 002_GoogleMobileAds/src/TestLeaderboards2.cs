@@ -21,7 +21,7 @@ public class TestLeaderboards2 : MonoBehaviour {
 				StatsSession stats = StatsSession.CreateInstance (url, true);
 				stats.StartStatsSession (user, tag, token, (bool success2, string result2, int error2) => {
 					if (success2) {
-						stats.SetStat (user, token, StatsSession.Statistic.TIME, null, (bool success3, string result3, int error3) => {
+						stats.SetStat (user, token, (int)Time.time, null, (bool success3, string result3, int error3) => {
 							stats.EndStatsSession (null);
 						});
 					}

@@ -124,7 +124,7 @@ public class UITestJSONServerWindow : UIWindow {
 
 			Debug.Log(mark);
 
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{
@@ -167,7 +167,7 @@ public class UITestJSONServerWindow : UIWindow {
 
 			Debug.Log(mark);
 			
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{
@@ -204,7 +204,7 @@ public class UITestJSONServerWindow : UIWindow {
 
 			Debug.Log(mark);
 			
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{
@@ -237,7 +237,7 @@ public class UITestJSONServerWindow : UIWindow {
 
 			Debug.Log(mark);
 			
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{
@@ -274,7 +274,7 @@ public class UITestJSONServerWindow : UIWindow {
 			
 			Debug.Log(mark);
 			
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{
@@ -309,7 +309,7 @@ public class UITestJSONServerWindow : UIWindow {
 			
 			Debug.Log(mark);
 			
-			if(error == JSONRPC.ERROR.RPC_ERROR)
+			if(error == JSONRPC.ERROR.SUCCESS)
 			{
 				try
 				{

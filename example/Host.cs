@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Text.RegularExpressions;
+using UnityEngine;
+
+// Unity's part: loads the first scene and carries out the typed commands, one a line; the tests call it too.
+public static class Host {
+	public const float Frame = 1f / 30;
+	public static bool Ended;
+
+	public static void Start(string scene) {
+		Ended = false;
+		GameScenes.Register();
+		Scenes.Register();
+		Load(string.IsNullOrEmpty(scene) ? "0" : scene);
+	}
+
+	public static void Run(string line) {
+		List<string> a = Regex.Matches(line, "\"([^\"]*)\"|(\\S+)").Select(m => m.Groups[1].Success ? m.Groups[1].Value : m.Groups[2].Value).ToList();
+		if (Ended || a.Count == 0 || a[0].StartsWith("#"))
+			return;
+		Console.WriteLine("> " + line.Trim());
+		try {
+			Do(a[0], a.Skip(1).ToArray());
+		} catch (Exception e) {
+			Console.WriteLine("error: " + e.Message);
+		}
+		if (Engine.QuitRequested) {
+			Ended = true;
+			Console.WriteLine("(the application quit)");
+		}
+	}
+
+	static void Do(string cmd, string[] a) {
+		switch (cmd) {
+		case "frames": Engine.Steps(int.Parse(a[0]), Frame); break;
+		case "key": Engine.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), a[0], true)); Engine.Step(Frame); break;
+		case "click":
+			Engine.MousePosition = new Vector3(Num(a[0]), Num(a[1]), 0);
+			Engine.SetMouseButton(0, true);
+			Engine.Step(Frame);
+			Engine.SetMouseButton(0, false);
+			Engine.Step(Frame);
+			break;
+		case "wheel": Engine.ScrollWheel = Num(a[0]); Engine.Step(Frame); break;
+		case "touch":
+			Vector2[] f = new Vector2[a.Length / 2];
+			for (int i = 0; i < f.Length; i++)
+				f[i] = new Vector2(Num(a[2 * i]), Num(a[2 * i + 1]));
+			Engine.SetTouches(f);
+			Engine.Step(Frame);
+			break;
+		case "tap": UICamera.Tap(Need(string.Join(" ", a))); Engine.Step(Frame); break;
+		case "type": Need(a[0]).GetComponent<UIInput>().value = string.Join(" ", a.Skip(1)); break;
+		case "send":
+			if (a.Length > 2)
+				Need(a[0]).SendMessage(a[1], Arg(a[2]));
+			else
+				Need(a[0]).SendMessage(a[1]);
+			Engine.Step(Frame);
+			break;
+		case "load": Load(a[0]); break;
+		case "screen": Screen(); break;
+		case "prefs": Prefs(); break;
+		case "quit": Application.Quit(); Ended = true; break;
+		default: Console.WriteLine("commands: frames N | key NAME | click X Y | wheel D | touch [X Y [X Y]] | tap PATH | type PATH TEXT | send PATH MESSAGE [ARG] | load SCENE | screen | prefs | quit"); break;
+		}
+	}
+
+	static void Load(string scene) {
+		int i;
+		if (int.TryParse(scene, out i))
+			Application.LoadLevel(i);
+		else
+			Application.LoadLevel(scene);
+		Engine.Step(Frame);
+	}
+
+	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
+
+	static object Arg(string s) {
+		int i;
+		float f;
+		if (int.TryParse(s, NumberStyles.Integer, CultureInfo.InvariantCulture, out i)) return i;
+		if (float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out f)) return f;
+		return s;
+	}
+
+	public static string PathOf(GameObject o) {
+		string p = o.name;
+		for (Transform t = o.transform.parent; t != null; t = t.parent)
+			p = t.name + "/" + p;
+		return p;
+	}
+
+	// The object whose path is PATH or ends with "/PATH", active ones first.
+	public static GameObject Find(string path) {
+		path = path.TrimStart('/');
+		GameObject found = null;
+		foreach (GameObject o in Engine.AllObjects()) {
+			string p = PathOf(o);
+			if (p != path && !p.EndsWith("/" + path))
+				continue;
+			if (o.activeInHierarchy)
+				return o;
+			found = found ?? o;
+		}
+		return found;
+	}
+
+	static GameObject Need(string path) {
+		GameObject o = Find(path);
+		if (o == null)
+			throw new ArgumentException("no object " + path);
+		return o;
+	}
+
+	// A text dump of what would be drawn: cameras, enabled renderers and visible NGUI widgets.
+	public static void Screen() {
+		foreach (GameObject o in Engine.AllObjects().ToList()) {
+			if (!o.activeInHierarchy)
+				continue;
+			string p = PathOf(o);
+			Camera c = o.camera;
+			if (c != null && c.enabled) {
+				MotionBlur blur = o.GetComponent<MotionBlur>();
+				Console.WriteLine(p + ": camera at " + o.transform.position + " angles " + o.transform.eulerAngles + " fov " + F(c.fieldOfView) + (blur != null && blur.enabled ? " blur " + F(blur.blurAmount) : ""));
+			}
+			Renderer r = o.renderer;
+			if (r != null && r.enabled) {
+				Texture2D t = r.sharedMaterial != null ? r.sharedMaterial.mainTexture as Texture2D : null;
+				Console.WriteLine(p + ": " + r.GetType().Name + " at " + o.transform.position + (o.transform.rotation != Quaternion.identity ? " angles " + o.transform.eulerAngles : "") + (t != null ? " texture " + t.width + "x" + t.height + " " + t.GetPixel(0, 0) : ""));
+			}
+			foreach (UIWidget w in o.GetComponents<UIWidget>()) {
+				if (!w.isVisible)
+					continue;
+				UILabel l = w as UILabel;
+				UISprite s = w as UISprite;
+				UITexture x = w as UITexture;
+				Console.WriteLine(p + ": " + (l != null ? "label \"" + l.text + "\"" : s != null ? "sprite " + s.spriteName : x != null ? "texture " + (x.mainTexture != null ? x.mainTexture.name : "none") : "widget"));
+			}
+		}
+	}
+
+	static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
+
+	// PlayerPrefs has no listing, so this prints the keys the scripts name (scores for level ids 0-99).
+	static readonly string[] PrefKeys = { "accountsURL", "audio", "character", "currentCharacter", "firstHelp", "firstObjectiveComplete",
+		"firstTime", "gyroscope", "isStatsAllowed", "leveljson", "sensitivity", "statsURL", "user", "userToken" };
+
+	static void Prefs() {
+		foreach (string k in PrefKeys.Concat(Enumerable.Range(0, 100).Select(i => "Score-Level:" + i))) {
+			if (!PlayerPrefs.HasKey(k))
+				continue;
+			float f = PlayerPrefs.GetFloat(k, float.NaN);
+			Console.WriteLine(k + " = " + (PlayerPrefs.GetString(k, null) ?? (float.IsNaN(f) ? PlayerPrefs.GetInt(k).ToString() : F(f))));
+		}
+	}
+}
