@@ -85,14 +85,14 @@ public static partial class GameScenes {
 		return i;
 	}
 
-	static UIToggle Toggle(string name, Transform parent, GameObject target, string fn, int group = 0) {
+	static UIToggle Toggle(string name, Transform parent, MonoBehaviour target, string fn, int group = 0) {
 		UISprite s = Sprite(name, parent, "checkbox", 40, 40);
 		s.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 40, 1);
 		UIToggle t = s.gameObject.AddComponent<UIToggle>();
 		t.activeSprite = Sprite("Checkmark", s.transform, "checkmark", 32, 32);
 		t.group = group;
 		if (target != null)
-			t.onChange.Add(new EventDelegate(target.GetComponent<MonoBehaviour>(), fn));
+			t.onChange.Add(new EventDelegate(target, fn));
 		return t;
 	}
 

@@ -75,7 +75,7 @@ public static class Host {
 			Application.LoadLevel(i);
 		else
 			Application.LoadLevel(scene);
-		Engine.Step(Frame);
+		Engine.Steps(2, Frame); // the load happens at the end of the first frame; the second runs Start
 	}
 
 	static float Num(string s) { return float.Parse(s, CultureInfo.InvariantCulture); }
@@ -146,16 +146,8 @@ public static class Host {
 
 	static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
 
-	// PlayerPrefs has no listing, so this prints the keys the scripts name (scores for level ids 0-99).
-	static readonly string[] PrefKeys = { "accountsURL", "audio", "character", "currentCharacter", "firstHelp", "firstObjectiveComplete",
-		"firstTime", "gyroscope", "isStatsAllowed", "leveljson", "sensitivity", "statsURL", "user", "userToken" };
-
 	static void Prefs() {
-		foreach (string k in PrefKeys.Concat(Enumerable.Range(0, 100).Select(i => "Score-Level:" + i))) {
-			if (!PlayerPrefs.HasKey(k))
-				continue;
-			float f = PlayerPrefs.GetFloat(k, float.NaN);
-			Console.WriteLine(k + " = " + (PlayerPrefs.GetString(k, null) ?? (float.IsNaN(f) ? PlayerPrefs.GetInt(k).ToString() : F(f))));
-		}
+		foreach (var kv in Engine.Prefs().OrderBy(kv => kv.Key))
+			Console.WriteLine(kv.Key + " = " + (kv.Value is float f ? F(f) : kv.Value));
 	}
 }

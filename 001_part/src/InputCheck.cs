@@ -1,7 +1,6 @@
 /*
- * Gathers fingers and mouse into one list each frame: one entry per finger, or the mouse as entry 0
- * while its button is held. An entry stays one more frame with isPressed false when it is let go;
- * an empty slot is null. pos and lastPos are in screen pixels, this frame and the last.
+ * Gathers fingers and mouse into one list each frame: one entry per finger, or else the mouse as
+ * entry 0, pressed while its button is held; an empty slot is null. pos and lastPos are in screen pixels, this frame and the last.
  * Must sit before StrVMouseLock on the same object so it is filled before that reads it.
  */
 using UnityEngine;
@@ -32,13 +31,10 @@ public partial class InputCheck : MonoBehaviour {
 				if(down) touchCount++;
 			}
 		}
-		else if(Input.GetMouseButton(0)){
-			input[0] = Fill(last, -1, new Vector2(Input.mousePosition.x, Input.mousePosition.y), true);
-			touchCount = 1;
+		else{
+			input[0] = Fill(last, -1, new Vector2(Input.mousePosition.x, Input.mousePosition.y), Input.GetMouseButton(0));
+			if(input[0].isPressed) touchCount = 1;
 		}
-		// A first entry let go this frame stays once, not pressed, so readers can see the release.
-		if(input[0] == null && last[0] != null && last[0].isPressed)
-			input[0] = Fill(last, last[0].id, last[0].pos, false);
 	}
 
 	// Keeps lastPos from the entry that had the same finger last frame, else starts it at pos.

@@ -74,8 +74,6 @@ namespace UnityEngine
 		public void SetLayerWeight(int layer, float w) { }
 		public void StartPlayback() { playback = true; }
 		public void StopPlayback() { playback = false; }
-		public void StartRecording(int frames) { }
-		public void StopRecording() { }
 		public bool isPlayingBack { get { return playback; } }
 		public void Rebind() { pars.Clear(); state = null; }
 	}
@@ -126,19 +124,12 @@ namespace UnityEngine
 			foreach (AnimationState s in states) s.enabled = false;
 			st.enabled = true; st.weight = 1; st.time = 0; return true;
 		}
-		public bool Play(AnimationPlayMode mode) { return Play(); }
 		public bool Play(string name, PlayMode mode) { return Play(name); }
 		public void CrossFade(string name, float fade = 0.3f, PlayMode mode = PlayMode.StopSameLayer) { Play(name); }
-		public void Blend(string name, float weight = 1, float fade = 0.3f) { AnimationState s = this[name]; if (s != null) { s.enabled = true; s.weight = weight; } }
-		public AnimationState PlayQueued(string name) { Play(name); return this[name]; }
 		public void Stop() { foreach (AnimationState s in states) s.enabled = false; }
 		public void Stop(string name) { AnimationState s = this[name]; if (s != null) s.enabled = false; }
-		public void Rewind() { foreach (AnimationState s in states) s.time = 0; }
-		public void Rewind(string name) { AnimationState s = this[name]; if (s != null) s.time = 0; }
-		public void Sample() { }
 	}
 	public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
-	public enum AnimationPlayMode { Stop = 0, Queue = 1, Mix = 2 }
 
 	public class ParticleSystem : Component
 	{
@@ -170,7 +161,6 @@ namespace UnityEngine
 		public void Stop(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) { p.playing = p.paused = false; } }
 		public void Pause(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) if (p.playing && !p.paused) { p.paused = true; p.pausedAt = Time.time; } }
 		public void Clear(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) p.count = 0; }
-		public void Simulate(float t, bool withChildren = true, bool restart = true) { }
 		public void Emit(int n) { count = Math.Min(maxParticles, count + n); if (!playing) { playing = true; start = Time.time; } }
 		public bool IsAlive(bool withChildren = true) { foreach (ParticleSystem p in All(withChildren)) if (p.isPlaying || p.paused) return true; return false; }
 	}

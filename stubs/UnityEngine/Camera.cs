@@ -17,7 +17,6 @@ namespace UnityEngine
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0);
 		public DepthTextureMode depthTextureMode;
 		public RenderingPath renderingPath = RenderingPath.UsePlayerSettings;
-		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0, 0, 1, 1);
 		float _aspect = -1;
 
@@ -63,13 +62,6 @@ namespace UnityEngine
 
 		// Half extents of the view at distance 1 (perspective) or absolute (orthographic).
 		Vector2 Half() { float h = orthographic ? orthographicSize : Mathf.Tan(fieldOfView * Mathf.Deg2Rad / 2); return new Vector2(h * aspect, h); }
-		public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1, 1, -1)) * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse; } }
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
-		public Matrix4x4 projectionMatrix
-		{
-			get { Vector2 h = Half(); return orthographic ? Matrix4x4.Ortho(-h.x, h.x, -h.y, h.y, nearClipPlane, farClipPlane) : Matrix4x4.Perspective(fieldOfView, aspect, nearClipPlane, farClipPlane); }
-		}
-
 		public Ray ViewportPointToRay(Vector3 p)
 		{
 			Vector2 h = Half(); float lx = (p.x * 2 - 1) * h.x, ly = (p.y * 2 - 1) * h.y;

@@ -29,6 +29,7 @@ namespace UnityEngine
 		public static string PrefsFile { get; set; }
 		public static bool QuitRequested { get; set; }
 		public static void LoadPrefs() { PlayerPrefs.Load(PrefsFile); }
+		public static IDictionary<string, object> Prefs() { return PlayerPrefs._values; }
 
 		public static void Reset()
 		{
@@ -121,7 +122,7 @@ namespace UnityEngine
 			try { _scenes[index].Value(); }
 			catch (Exception e) { Debug.LogException(e); }
 			finally { _suspend--; }
-			foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && (object)go._transform._parent == null) Sync(go);
+			foreach (GameObject go in _objects.ToArray()) if (!go._destroyed && !go._template && (object)go._transform._parent == null) Sync(go);
 			Application._isLoading = false;
 			if (!additive)
 				foreach (MonoBehaviour mb in _behaviours.ToArray())

@@ -121,10 +121,6 @@ namespace UnityEngine
 			float f = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad / 2);
 			return new Matrix4x4 { m00 = f / aspect, m11 = f, m22 = (far + near) / (near - far), m23 = 2 * far * near / (near - far), m32 = -1 };
 		}
-		public static Matrix4x4 Ortho(float l, float r, float b, float t, float n, float f)
-		{
-			return new Matrix4x4 { m00 = 2 / (r - l), m11 = 2 / (t - b), m22 = -2 / (f - n), m03 = -(r + l) / (r - l), m13 = -(t + b) / (t - b), m23 = -(f + n) / (f - n), m33 = 1 };
-		}
 		public Vector3 MultiplyPoint(Vector3 v)
 		{
 			Vector3 p = MultiplyPoint3x4(v);

@@ -51,7 +51,9 @@ namespace UnityEngine
 				if (type.IsInstanceOfType(go)) list.Add(go);
 				foreach (Component c in go._components) if (!c._destroyed && type.IsInstanceOfType(c)) list.Add(c);
 			}
-			return list.ToArray();
+			Array typed = Array.CreateInstance(type, list.Count); // Unity's array has the asked element type
+			for (int i = 0; i < list.Count; i++) typed.SetValue(list[i], i);
+			return (Object[])typed;
 		}
 
 		// Instantiate: clone the GameObject hierarchy (or a ScriptableObject / plain asset), remapping inner references.
@@ -114,7 +116,7 @@ namespace UnityEngine
 			for (Type t = src.GetType(); t != null && !IsEngineBase(t); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (f.IsNotSerialized) continue;
+					if (f.IsDefined(typeof(NonSerializedAttribute), false)) continue;
 					object nv;
 					if (!CopyValue(f.GetValue(src), f.FieldType, map, depth, out nv)) continue;
 					// Unity's serializer never leaves a serialized array or list null.
@@ -154,7 +156,7 @@ namespace UnityEngine
 			}
 			if (Ours(t))
 			{
-				if (!t.IsSerializable) return true;
+				if (!t.IsDefined(typeof(SerializableAttribute), false)) return true;
 				object n = System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t);
 				for (Type bt = t; bt != null && bt != typeof(object); bt = bt.BaseType)
 					foreach (FieldInfo f in bt.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))

@@ -20,15 +20,9 @@ namespace UnityEngine
 		public Rigidbody rigidbody { get { return collider ? collider.attachedRigidbody : null; } }
 	}
 
-	public class PhysicMaterial : Object
-	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, bounciness;
-	}
-
 	public class Collider : Component
 	{
 		public bool enabled = true, isTrigger;
-		public PhysicMaterial material, sharedMaterial;
 		public Rigidbody attachedRigidbody
 		{
 			get { for (Transform t = transform; t != null; t = t.parent) { Rigidbody r = t.GetComponent<Rigidbody>(); if (r) return r; } return null; }
@@ -98,8 +92,7 @@ namespace UnityEngine
 
 	public class MeshCollider : Collider
 	{
-		public Mesh sharedMesh;
-		public bool convex, smoothSphereCollisions;
+		public bool convex;
 	}
 
 	public class SphereCollider : Collider

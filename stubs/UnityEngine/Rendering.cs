@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Renderer kinds, Material, Shader, Texture, Texture2D, RenderTexture, Mesh, MeshFilter and Light:
+// Stand-in for UnityEngine's Renderer kinds, Material, Shader, Texture, Texture2D and Light:
 // plain state (materials, shader properties, pixels); nothing is drawn.
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace UnityEngine
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 		public Bounds bounds
 		{
-			get { MeshFilter f = GetComponent<MeshFilter>(); Mesh m = f ? f.sharedMesh : null; return Bounds.ToWorld(transform, m ? m.bounds : new Bounds(Vector3.zero, Vector3.one)); }
+			get { return Bounds.ToWorld(transform, new Bounds(Vector3.zero, Vector3.one)); }
 		}
 		public Matrix4x4 localToWorldMatrix { get { return Matrix4x4.TRS(transform.position, transform.rotation, transform.lossyScale); } }
 		public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
@@ -39,7 +39,6 @@ namespace UnityEngine
 	public class MeshRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 		public Transform[] bones = new Transform[0];
 		public Transform rootBone;
 		public bool updateWhenOffscreen;
@@ -63,7 +62,6 @@ namespace UnityEngine
 	{
 		public Shader shader;
 		public int renderQueue = 2000;
-		public string[] shaderKeywords = new string[0];
 		internal Renderer owner;
 		readonly Dictionary<string, object> props = new Dictionary<string, object>();
 		public Material(Shader shader) { this.shader = shader; name = shader ? shader.name : ""; }
@@ -91,12 +89,6 @@ namespace UnityEngine
 		public Vector2 GetTextureOffset(string p) { return Get(p + "_ST.offset", Vector2.zero); }
 		public void SetTextureScale(string p, Vector2 s) { props[p + "_ST.scale"] = s; }
 		public Vector2 GetTextureScale(string p) { return Get(p + "_ST.scale", Vector2.one); }
-		public void SetMatrix(string p, Matrix4x4 m) { props[p] = m; }
-		public Matrix4x4 GetMatrix(string p) { return Get(p, Matrix4x4.identity); }
-		public void EnableKeyword(string k) { }
-		public void DisableKeyword(string k) { }
-		public void SetPass(int pass) { }
-		public int passCount { get { return 1; } }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
 		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
@@ -106,7 +98,6 @@ namespace UnityEngine
 	public enum TextureWrapMode { Repeat = 0, Clamp = 1 }
 	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
 	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, DXT1 = 10, DXT5 = 12, RGBA4444 = 13, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
 
 	public class Texture : Object
 	{
@@ -154,7 +145,6 @@ namespace UnityEngine
 		public void SetPixels32(Color32[] c) { SetPixels(Array.ConvertAll(c, k => (Color)k)); }
 		public void Apply() { }
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable = false) { }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps = true) { }
 		// A real 8-bit RGBA PNG of the pixels (rows top first).
 		public byte[] EncodeToPNG()
 		{
@@ -183,53 +173,12 @@ namespace UnityEngine
 		}
 	}
 
-	public class RenderTexture : Texture
-	{
-		public int depth;
-		public RenderTextureFormat format;
-		bool created;
-		public static RenderTexture active;
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format = RenderTextureFormat.Default) { w = width; h = height; this.depth = depth; this.format = format; }
-		public static RenderTexture GetTemporary(int width, int height, int depth = 0, RenderTextureFormat format = RenderTextureFormat.Default) { return new RenderTexture(width, height, depth, format); }
-		public static void ReleaseTemporary(RenderTexture t) { }
-		public bool Create() { return created = true; }
-		public void Release() { created = false; }
-		public bool IsCreated() { return created; }
-	}
-
-	public class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0], normals = new Vector3[0];
-		public Vector2[] uv = new Vector2[0], uv2 = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public Vector4[] tangents = new Vector4[0];
-		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public int vertexCount { get { return vertices.Length; } }
-		public void Clear() { vertices = normals = new Vector3[0]; uv = uv2 = new Vector2[0]; colors = new Color[0]; tangents = new Vector4[0]; triangles = new int[0]; bounds = new Bounds(); }
-		public void RecalculateBounds()
-		{
-			if (vertices.Length == 0) { bounds = new Bounds(); return; }
-			Bounds b = new Bounds(vertices[0], Vector3.zero); foreach (Vector3 v in vertices) b.Encapsulate(v); bounds = b;
-		}
-		public void RecalculateNormals() { }
-		public void MarkDynamic() { }
-	}
-
-	public class MeshFilter : Component
-	{
-		public Mesh sharedMesh;
-		public Mesh mesh { get { if (sharedMesh == null) sharedMesh = new Mesh(); return sharedMesh; } set { sharedMesh = value; } }
-	}
-
 	public enum LightType { Spot = 0, Directional = 1, Point = 2, Area = 3 }
-	public enum LightShadows { None = 0, Hard = 1, Soft = 2 }
 	public class Light : Behaviour
 	{
 		public LightType type = LightType.Point;
 		public Color color = Color.white;
-		public float intensity = 1, range = 10, spotAngle = 30, shadowStrength = 1;
-		public LightShadows shadows;
+		public float intensity = 1, range = 10, spotAngle = 30;
 		public int cullingMask = -1;
 	}
 }
