@@ -13,6 +13,9 @@ public static class Host {
 	public static void Start(string scene) {
 		Ended = false;
 		GameScenes.Register();
+		LevelScenes.Register();
+		ToolScenes.Register();
+		NavScenes.Register();
 		Scenes.Register();
 		Load(string.IsNullOrEmpty(scene) ? "0" : scene);
 	}
