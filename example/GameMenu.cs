@@ -119,8 +119,8 @@ public static partial class GameScenes {
 		bb.outbreakSprite = Button("Scourge Outbreak", bar.transform, root, "OnScourgeOutbreak").GetComponent<UISprite>();
 		bb.outbreakSprite.spriteName = "scourge_outbreak";
 		mc.buttonBar = bar;
-		mc.topButtons = new[] { Button("User", r, root, "OnUser"), Button("Setup", r, root, "OnSetup") };
-		mc.bottomButtons = new[] { Button("Social", r, root, "OnSocial"), Button("Exit", r, root, "OnExit") };
+		mc.topButtons = new[] { Button("User", r, root, "OnUser", "USER"), Button("Setup", r, root, "OnSetup", "SETUP") };
+		mc.bottomButtons = new[] { Button("Social", r, root, "OnSocial", "SHARE"), Button("Exit", r, root, "OnExit", "EXIT") };
 		UISprite logo = Sprite("Logo", r, "logo", 512, 160);
 		logo.gameObject.AddComponent<Logo>();
 		mc.logo = logo.gameObject;

@@ -6,10 +6,12 @@ using UnityEngine;
 
 public static partial class GameScenes {
 	static int ui; // the layer "2DUI"
+	static PrefabDictionary dictionary;
 
 	public static void Register() {
 		ui = LayerMask.NameToLayer("2DUI");
-		Engine.RegisterAsset("PrefabDictionaries/PrefabDictionary", Dictionary());
+		Object.DestroyImmediate(dictionary); // an earlier run's (Engine.Reset leaves it), so PrefabDictionary loads this one
+		Engine.RegisterAsset("PrefabDictionaries/PrefabDictionary", dictionary = Dictionary());
 		Engine.RegisterScene("splash", Splash);
 		Engine.RegisterScene("menu", Menu);
 		Engine.RegisterScene("Loading_screen", LoadingScreen);
@@ -38,7 +40,7 @@ public static partial class GameScenes {
 
 	static UISprite Sprite(string name, Transform parent, string sprite, int w = 160, int h = 40) {
 		UISprite s = Obj(name, parent).AddComponent<UISprite>();
-		s.spriteName = sprite;
+		s.spriteName = sprite.Replace(' ', '_');
 		s.width = w;
 		s.height = h;
 		return s;
@@ -71,7 +73,7 @@ public static partial class GameScenes {
 		m.target = target;
 		m.functionName = fn;
 		if (text != null)
-			Label("Label", o.transform, text);
+			Label("Label", o.transform, System.Text.RegularExpressions.Regex.Replace(text, "\\B([A-Z][a-z])", " $1"));
 		return o;
 	}
 

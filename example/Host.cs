@@ -16,6 +16,7 @@ public static class Host {
 		LevelScenes.Register();
 		ToolScenes.Register();
 		NavScenes.Register();
+		ServiceScenes.Register();
 		Scenes.Register();
 		Load(string.IsNullOrEmpty(scene) ? "0" : scene);
 	}
