@@ -102,7 +102,7 @@ public static partial class GameScenes {
 		root.AddComponent<UIPanel>();
 		mc = root.AddComponent<MenuController>();
 		Transform r = root.transform;
-		const int top = 0, bottom = 1, left = 2, right = 3;
+		const int bottom = 1, left = 2, right = 3; // PositionAppear.AppearDirection
 
 		// The main level: button bar, corner buttons, logo.
 		GameObject bar = Obj("Button bar", r);
@@ -115,6 +115,10 @@ public static partial class GameScenes {
 		List<UILabel> labels = new List<UILabel>();
 		foreach (string b in new[] { "Game", "Leaderboards", "Help", "About" })
 			labels.Add(Button(b, bb.table.transform, root, "On" + b, b.ToUpperInvariant()).GetComponentInChildren<UILabel>());
+		foreach (UILabel l in labels)
+			l.gameObject.AddComponent<UILocalize>(); // key: the English text
+		Engine.RegisterAsset("Localization/English", Text("English", "GAME = GAME\nLEADERBOARDS = LEADERBOARDS\nHELP = HELP\nABOUT = ABOUT"));
+		Engine.RegisterAsset("Localization/Spanish", Text("Spanish", "GAME = JUEGO\nLEADERBOARDS = CLASIFICACIONES\nHELP = AYUDA\nABOUT = CRÉDITOS"));
 		bb.labels = labels.ToArray();
 		bb.outbreakSprite = Button("Scourge Outbreak", bar.transform, root, "OnScourgeOutbreak").GetComponent<UISprite>();
 		bb.outbreakSprite.spriteName = "scourge_outbreak";
@@ -122,6 +126,10 @@ public static partial class GameScenes {
 		mc.topButtons = new[] { Button("User", r, root, "OnUser", "USER"), Button("Setup", r, root, "OnSetup", "SETUP") };
 		mc.bottomButtons = new[] { Button("Social", r, root, "OnSocial", "SHARE"), Button("Exit", r, root, "OnExit", "EXIT") };
 		UISprite logo = Sprite("Logo", r, "logo", 512, 160);
+		logo.gameObject.AddComponent<BoxCollider>().size = new Vector3(512, 160, 1);
+		UIButtonMessage title = logo.gameObject.AddComponent<UIButtonMessage>(); // five taps open the cheat window
+		title.target = root;
+		title.functionName = "OnTitle";
 		logo.gameObject.AddComponent<Logo>();
 		mc.logo = logo.gameObject;
 
@@ -339,6 +347,17 @@ public static partial class GameScenes {
 		Button("OK", cheat.transform, root, "OnCheat", "OK");
 		mc.cheatWindow = cheat.GetComponent<AbstractAppear>();
 		return root;
+	}
+
+	// The first navigation system's credits: a clipped panel whose text scrolls up, fades out and starts again (CreditsPanelBehavior).
+	static GameObject CreditsPanel(GameObject window) {
+		UIPanel p = Obj("Panel", window.transform).AddComponent<UIPanel>();
+		p.clipping = UIDrawCall.Clipping.SoftClip;
+		p.baseClipRegion = new Vector4(0, 0, 500, 300);
+		Obj("Background", p.transform).transform.localScale = new Vector3(500, 300, 1); // the text's height, as a scale
+		Label("Text", p.transform, "CREDITS\nProgramming\nArt\nSound\nThanks for playing!");
+		p.gameObject.AddComponent<CreditsPanelBehavior>().scrollSpeed = 300f;
+		return window;
 	}
 
 	// A level thumbnail for the level selection table.

@@ -6,16 +6,14 @@ using UnityEngine;
 
 public static partial class GameScenes {
 	static int ui; // the layer "2DUI"
-	static PrefabDictionary dictionary;
 
 	public static void Register() {
 		ui = LayerMask.NameToLayer("2DUI");
-		Object.DestroyImmediate(dictionary); // an earlier run's (Engine.Reset leaves it), so PrefabDictionary loads this one
-		Engine.RegisterAsset("PrefabDictionaries/PrefabDictionary", dictionary = Dictionary());
+		Engine.RegisterAsset("PrefabDictionaries/PrefabDictionary", Dictionary());
 		Engine.RegisterScene("splash", Splash);
 		Engine.RegisterScene("menu", Menu);
 		Engine.RegisterScene("Loading_screen", LoadingScreen);
-		// Build scenes 3 on: the levels, registered here in LevelManager's order (scene name = level name).
+		// Build scenes 3 on: the levels, which LevelScenes.Register() adds right after these three.
 	}
 
 	// ---- builders ----
@@ -142,7 +140,7 @@ public static partial class GameScenes {
 		MainMenuRotation turn = Obj("MenuRotation", null).AddComponent<MainMenuRotation>();
 		turn.rotationVelocity = 2f;
 		turn.omega = 1f;
-		turn.amplitude = 0f;
+		turn.amplitude = 0.05f; // a slow nod of the camera
 	}
 
 	// ---- scene 2: the loading screen ----
@@ -218,6 +216,8 @@ public static partial class GameScenes {
 		foreach (Type t in new[] { typeof(InputController), typeof(GameController), typeof(PlayerController), typeof(PickupController),
 			typeof(SpawnController), typeof(ScoreController), typeof(EnhancementsController) })
 			add(Prefab(t.Name, t));
+		PlayPrefabs(d, nav); // example/LevelPlay.cs
+		ScoreScreens(nav.hudPrefab); // example/ScoreScreens.cs
 		return d;
 	}
 

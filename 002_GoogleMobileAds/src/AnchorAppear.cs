@@ -150,7 +150,8 @@ public class AnchorAppear : AbstractAppear {
 			break;
 		}
 		
-		this._deltaPosition = this._initialOffset + this._initialSize;
+		// FROM_TOP and FROM_RIGHT positions are negated in UpdateAnchors, so they travel the other way to their offset
+		this._deltaPosition = (this.direction == AppearDirection.FROM_TOP || this.direction == AppearDirection.FROM_RIGHT ? -this._initialOffset : this._initialOffset) + this._initialSize;
 	}
 	
 	protected void Awake () {

@@ -474,7 +474,7 @@ public class AudioController : MonoBehaviour {
 		InitLibrary();
 		Volume = maxVolume;
 		Pitch = 1.0f;
-		_rnd = new System.Random((int)Time.deltaTime);
+		_rnd = new System.Random(System.Environment.TickCount);
 	}
 
 	/* Apply the saved audio setting */

@@ -127,8 +127,9 @@ public class ContextualMenu : MonoBehaviour {
 	
 	private void GoBack()
 	{
-		previousLevel = level;
+		int current = level;
 		level = previousLevel;
+		previousLevel = current;
 		
 		rightPanel.SendMessage("LoadLevel", level);
 		

@@ -18,9 +18,8 @@ public class FindMissingScriptsInGame : MonoBehaviour
 
 	void Start()
 	{
-		// Reuses the level-load handler so the first scene is scanned too. The logged level is
-		// always 0 here, whatever the real scene index is.
-		OnLevelWasLoaded(0);
+		// Reuses the level-load handler so the first scene is scanned too.
+		OnLevelWasLoaded(Application.loadedLevel);
 	}
 
 	void OnLevelWasLoaded(int level)

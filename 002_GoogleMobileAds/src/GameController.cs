@@ -78,6 +78,7 @@ public class GameController : MonoBehaviour
 	{	
 		SoldierBehavior.ClearAllSoldiers();
 		StandardSoldierBehavior.ClearAllStdSoldiers();
+		SceneItemBehavior.ClearAllSceneItems();
 		
 		BossBehavior boss = BossBehavior.GetBoss();
 		

@@ -177,7 +177,7 @@ public class GameOverScreen : MonoBehaviour
 		{
 			_socialController.GPBlankShare();
 			
-			if( _socialController.IsTwitterLoggedIn() )
+			if( _socialController.IsGPLoggedIn() )
 			{
 				_hudController.ShowConfirmation( "Shared completed", "Your message should be visible in the next few minutes.", "OK", OnPublishConfirmationOK );
 			}
@@ -197,7 +197,7 @@ public class GameOverScreen : MonoBehaviour
 	{
 		_user = PlayerPrefs.GetString("user");
 		_token = PlayerPrefs.GetString ("userToken");
-		_tag = Application.loadedLevelName;
+		_tag = Application.loadedLevelName.ToUpper();
 		_highScoreLabelWidth = highScoreLabel.width ;
 	}
 	
@@ -286,7 +286,7 @@ public class GameOverScreen : MonoBehaviour
 	
 	protected void PopulateLeaderboard()
 	{
-		string tag = Application.loadedLevelName;
+		string tag = Application.loadedLevelName.ToUpper();
 		int numStats = -1;
 	
 		_stats.GetNumStats( tag, 

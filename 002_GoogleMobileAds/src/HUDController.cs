@@ -698,7 +698,7 @@ public class HUDController : MonoBehaviour {
             _swLoadObject = 
                 NGUITools.AddChild(UICamera.currentCamera.gameObject, shockwaveLoadPrefab);
             ParticleSystem ps = _swLoadObject.GetComponent<ParticleSystem>();
-            ps.startColor = new Color(114f, 26f, 0f, 247f);
+            ps.startColor = new Color(114f / 255, 26f / 255, 0f, 247f / 255);
             ps.startSize = 0.750f;
             ShockwaveLoad sw = _swLoadObject.GetComponent<ShockwaveLoad>();
             sw.position = swPosition;
@@ -1103,7 +1103,7 @@ public class HUDController : MonoBehaviour {
     protected SpawnController _spawnController;
     protected BossHealth _bossHealthBar;
     protected LevelManager _levelManager;
-    protected Color _crosshairColor = new Color(254, 197, 0);
+    protected Color _crosshairColor = new Color(254f / 255, 197f / 255, 0);
 
     protected System.Random _rng = new System.Random();
     #endregion

@@ -124,6 +124,7 @@ public class HelpScreen : MonoBehaviour, ScreenListener {
 		_sceneController = SceneController.Instance;
 		
 		_mainCam = Camera.main;
+		_previousScreen = _mainCam.pixelRect;
 		
 		_inputController = InputController.Instance;
 		

@@ -182,8 +182,8 @@ public class LevelManager
             levelStatusDic[nextLevel] == LevelAssetDescription.LevelStatus.LOCKED)
         {
             levelStatusDic[nextLevel] = LevelAssetDescription.LevelStatus.NOT_PLAYED;
-            SaveJSON();
         }
+        SaveJSON();
     }
 
     protected void CreateNewJSON()

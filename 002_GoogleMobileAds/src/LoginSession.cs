@@ -71,9 +71,6 @@ public class LoginSession: MonoBehaviour {
 		if(user.Length > 32){
 			user = user.Substring(0, 32);
 		}
-		if(password.Length > 32){
-			password = password.Substring(0, 32);
-		}
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		Encrypt encrypt = Encrypt.CreateInstance("account");
 		string unencryptedthis = encrypt.HashData(password);

@@ -26,7 +26,7 @@ public class MainMenuRotation : MonoBehaviour
         {
             _camera.transform.Rotate(0.0f, rotationVelocity * Time.deltaTime,
                                      0.0f, Space.World);
-            _camera.transform.Rotate(amplitude * Mathf.Sin(Time.deltaTime * omega),
+            _camera.transform.Rotate(amplitude * Mathf.Sin(Time.time * omega),
                                      0.0f, 0.0f, Space.Self);
         }
     }

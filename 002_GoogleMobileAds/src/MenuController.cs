@@ -148,8 +148,8 @@ public class MenuController : MonoBehaviour {
 
 	// Use this for initialization
 	protected void Start () {
-		if (PlayerPrefs.HasKey("currentCharacter")) {
-			_currentCharacterIndex = PlayerPrefs.GetInt("currentCharacter");
+		if (PlayerPrefs.HasKey("character")) {
+			_currentCharacterIndex = PlayerPrefs.GetInt("character");
 		}
 
 		_audioController = AudioController.Instance;
@@ -827,6 +827,10 @@ public class MenuController : MonoBehaviour {
 	}
 
 	public void OnTitle() {
+		// Every fifth tap on the title opens the cheat window
+		if (++_cheatTouchCount % 5 == 0) {
+			SetCheatWindow(true);
+		}
 	}
 
 	public void OnCheat() {

@@ -106,6 +106,8 @@ public class NavigationController : MonoBehaviour
 		    GameObject menuGameObject = Instantiate(menuPrefab) as GameObject;
 		    menuGameObject.name = "UI Root";
 		    _menuController = menuGameObject.GetComponent<MenuController>();
+		    _windowParent = GameObject.Find("UI Root/Windows");
+		    _buttonParent = GameObject.Find("UI Root/Buttons");
 		    UICamera cam = NGUITools.FindCameraForLayer(LayerMask.NameToLayer("2DUI")).GetComponent<UICamera>();
 		    cam.allowMultiTouch = false;
 		} else if(level > 2) {   
@@ -134,5 +136,95 @@ public class NavigationController : MonoBehaviour
 	private void Exit() {
 		SceneController.Instance.isQuiting = true;
         Application.Quit();
+	}
+
+	// Navigation levels: each shows its window under the window parent, with the back button.
+	private void LoadLevel(ButtonOpenWindow.ButtonInformation info) {
+		OpenLevel(info.targetLevel);
+	}
+
+	// Back through the history; at the main menu it asks whether to exit.
+	private void GoBack() {
+		if(levelHistory.Count > 0) {
+			levelHistory.RemoveAt(levelHistory.Count - 1);
+			ShowLevel(levelHistory.Count > 0 ? levelHistory[levelHistory.Count - 1] : "MainMenu");
+		} else if(confimationDialog == null) {
+			confimationDialog = NGUITools.AddChild(_windowParent, exitConfirmationDialogPrefab);
+			confimationDialog.GetComponent<UIDialogWindow>().OnUserChoice += OnExitChoice;
+		}
+	}
+
+	private void OnExitChoice(bool exit, GameObject dialog) {
+		Destroy(dialog);
+		if(exit) {
+			Exit();
+		}
+	}
+
+	private void LoadDossierLevel() {
+		_character = _panelSelection.GetSelected();
+		OpenLevel("Dossier");
+	}
+
+	private void LoadScene(string scene) {
+		ShowLevel("Loading");
+		_loadingAsyncOp = Application.LoadLevelAsync(scene);
+	}
+
+	private void LoadMainMenuLevel() {
+		levelHistory.Clear();
+		ShowLevel("MainMenu");
+	}
+
+	private void LoadForgotPasswordLevel() { OpenLevel("ForgotPassword"); }
+	private void LoadCreateAccountLevel() { OpenLevel("CreateAccount"); }
+	private void LoadModifyAccountLevel() { OpenLevel("ModifyAccount"); }
+	private void LoadModifyAccountMailLevel() { OpenLevel("ModifyAccountMail"); }
+
+	private void LoadModifyAccountPasswordLevel(string user) {
+		OpenLevel("ModifyAccountPassword").GetComponent<UIModifyAccountPasswordWindow>().SetUser(user);
+	}
+
+	private GameObject OpenLevel(string level) {
+		levelHistory.Add(level);
+		return ShowLevel(level);
+	}
+
+	private GameObject ShowLevel(string level) {
+		foreach(Transform child in _windowParent.transform) {
+			Destroy(child.gameObject);
+		}
+		foreach(Transform child in _buttonParent.transform) {
+			Destroy(child.gameObject);
+		}
+		GameObject window = NGUITools.AddChild(_windowParent, LevelPrefab(level));
+		window.name = level;
+		NGUITools.AddChild(_buttonParent, backButtonPrefab).name = "Back";
+		_panelSelection = window.GetComponentInChildren<DraggablePanelSelection>();
+		return window;
+	}
+
+	private GameObject LevelPrefab(string level) {
+		switch(level) {
+		case "MainMenu": return menuBarPrefab;
+		case "UserInfo": return userInfoPrefab;
+		case "SocialShare": return socialSharePrefab;
+		case "CharacterSelection": return characterSelectionPrefab;
+		case "SceneSelection": return sceneSelectionPrefab;
+		case "Options": return optionsPrefab;
+		case "Help1": return help1Prefab;
+		case "Help2": return help2Prefab;
+		case "Credits": return creditsPrefab;
+		case "Login": return loginPrefab;
+		case "CreateAccount": return createAccountPrefab;
+		case "ModifyAccount": return modifyAccountPrefab;
+		case "ModifyAccountStep2": return modifyAccountStep2Prefab;
+		case "ModifyAccountPassword": return modifyAccountPasswordPrefab;
+		case "ModifyAccountMail": return modifyAccountMailPrefab;
+		case "ForgotPassword": return forgotPasswordPrefab;
+		case "Loading": return loadingPrefab;
+		case "Dossier": return new GameObject[] { ampDossierPrefab, stonewallDossierPrefab, shadeDossierPrefab, massDossierPrefab }[_character];
+		}
+		return null;
 	}
 }

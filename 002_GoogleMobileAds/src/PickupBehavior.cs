@@ -186,6 +186,9 @@ public class PickupBehavior: SpawnBehavior
 		case PickupType.Weapon:
 			target = _ammoSprite;
 			break;
+		case PickupType.Bonus:
+			target = _hudController.scoreArea.gameObject;
+			break;
 		default:
 			break;
 		}	       

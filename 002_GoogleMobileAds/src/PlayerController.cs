@@ -112,6 +112,7 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 	protected void InitializeController() {
         currentCharacter = PlayerPrefs.GetInt("character");
         ResetValues();
+        _initialEnergy = _energy;
 	}
 	
 	protected void InitializeWeapon() {
@@ -677,7 +678,7 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 			_stats = TelemetricStatsSession.CreateInstance(PlayerPrefs.GetString("statsURL"), false);
 			_stats.StartSession(PlayerPrefs.GetString("user"), delegate(bool success, string result, int error) {
 				if(!success)
-					Debug.LogError("Error committing gameplay events.");
+					Debug.LogError("Error starting the gameplay stats session.");
 			});
 		}
 		
@@ -817,7 +818,6 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
         _numPickups = 0;
         _numHits = 0;
         _numMissed = 0;
-        _numKilled = 0;
         _numShield = 0;
         _lostHealth = 0f;
         _numBulletsReloaded = 0;

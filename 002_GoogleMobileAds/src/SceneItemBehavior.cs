@@ -127,6 +127,8 @@ public class SceneItemBehavior : SpawnBehavior, IDamagable {
 
 		GetComponent<Collider>().enabled = false;
 
+		SpawnController.Instance.SpawnEvent(_spawnEvent, -1, "death");
+
 		_audio.Play ("barrelExplosion");
 	}
 
@@ -153,6 +155,12 @@ public class SceneItemBehavior : SpawnBehavior, IDamagable {
 	public bool IsEnabled()
 	{
 		return _enabled;
+	}
+
+	public static void ClearAllSceneItems()
+	{
+		_allSceneItems.Clear();
+		_spotItemDict.Clear();
 	}
 
 	public static List<SceneItemBehavior> GetAllSceneItems()

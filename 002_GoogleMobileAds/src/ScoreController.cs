@@ -121,8 +121,7 @@ public class ScoreController : MonoBehaviour {
 			scoreToAdd += soldierScore*killStrikeModifier;
 
 			//extend the killstreak time window
-			if(_killStrikeStartTime != 0)
-				_killStrikeStartTime = Time.time;
+			_killStrikeStartTime = Time.time;
 
 			HUDController.Instance.ShowKillStreak(_killStrikeCount);
 		}

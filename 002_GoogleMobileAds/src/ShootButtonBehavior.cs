@@ -8,7 +8,7 @@ public class ShootButtonBehavior : MonoBehaviour {
 
 	// Use this for initialization
 	void Start () {
-	    _playerController = GameObject.Find("CameraPrefab/Main Camera").GetComponent<PlayerController>();
+	    _playerController = PlayerController.Instance;
 	    _mainCamera = Camera.main;
 	}
 		
@@ -31,11 +31,11 @@ public class ShootButtonBehavior : MonoBehaviour {
 
 	        if (target == null)
 	        {
-	            _playerController.SendMessage("Shoot");
+	            _playerController.Shoot(_mainCamera.ViewportToScreenPoint(new Vector3(0.5f, 0.5f, 0f)));
 	        }
 	        else
 	        {
-	            _playerController.SendMessage("ShootAtTarget", target);
+	            _playerController.Shoot(_mainCamera.WorldToScreenPoint(hit.point));
 	        }
 	    }
 	}

@@ -34,7 +34,7 @@ public class UIDialogWindow : UIWindow {
 		falseButtonText.text = string.Empty;
 		okButtonText.text = text;
 		okButtonText.parent.enabled = true;
-		okButtonText.parent.enabled = true;
+		okButtonText.enabled = true;
 	}
 	
 	public void SetTrueButtonText(string text) {

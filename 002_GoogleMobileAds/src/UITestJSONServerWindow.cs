@@ -335,6 +335,7 @@ public class UITestJSONServerWindow : UIWindow {
 	{
 		Application.RegisterLogCallback(delegate(string condition, string stackTrace, LogType type) {
 			this.writer.WriteLine("[@" + Time.realtimeSinceStartup + "] (" + type.ToString() + ") " + condition);
+			this.writer.Flush();
 		});
 
 		Debug.Log("* Start of Vali tests.");
@@ -401,7 +402,7 @@ public class UITestJSONServerWindow : UIWindow {
 		string name =  dialog.transform.Find("Body/Anchor/1Table/2Input/Label").GetComponent<UILabel>().text;
 		string url =  dialog.transform.Find("Body/Anchor/2Table/2Input/Label").GetComponent<UILabel>().text;
 		string securityURL = dialog.transform.Find("Body/Anchor/3Table/2Input/Label").GetComponent<UILabel>().text;
-		string securityAttribute = dialog.transform.Find("Body/Anchor/3Table/2Input/Label").GetComponent<UILabel>().text;
+		string securityAttribute = dialog.transform.Find("Body/Anchor/4Table/2Input/Label").GetComponent<UILabel>().text;
 		
 		JSONRPC rpc = JSONRPC.CreateInstance(true); // Forced to use the mutex.
 		

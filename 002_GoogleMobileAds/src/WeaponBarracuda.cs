@@ -22,7 +22,7 @@ public class WeaponBarracuda : Weapon {
 		if (base.Shoot(position)) {
 			AudioController.Instance.Play("barracudaShot");
 
-			this._currentAmmo--;
+			if (!CheatManager.Instance.InfiniteAmmo) this._currentAmmo--;
 			HUDController.Instance.UpdateAmmo(-1);
 			if (this._currentAmmo == 0) {
 				this.NoAmmo();

@@ -34,7 +34,7 @@ public class WeaponReaper : Weapon {
 		if (base.Shoot(position)) {
 			AudioController.Instance.Play("reaperShot");
 
-			this._currentAmmo--;
+			if (!CheatManager.Instance.InfiniteAmmo) this._currentAmmo--;
 			HUDController.Instance.UpdateAmmo(-1);
 			if (this._currentAmmo == 0) {
 				this.NoAmmo();

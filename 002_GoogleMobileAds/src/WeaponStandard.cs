@@ -36,6 +36,7 @@ public class WeaponStandard : Weapon {
 		AudioController ac = AudioController.Instance;
 		
 		this._timeBetweenReloads = Time.time - this._lastReloadTime;
+		this._numBulletsReloaded = 0; // PlayerController adds up what each reload returns
 		if (this._timeBetweenReloads > this._reloadThreshold) {
 			this._numBulletsReloaded += this.GetTotalAmmo() - this._currentAmmo;
 			this._currentAmmo = this.GetTotalAmmo();

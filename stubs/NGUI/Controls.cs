@@ -216,7 +216,7 @@ public class UIInput : MonoBehaviour
 		current = old;
 	}
 
-	void UpdateLabel() { if (label != null) label.text = mValue.Length > 0 ? mValue : mDefaultText; }
+	void UpdateLabel() { if (label != null) label.text = mValue.Length == 0 ? mDefaultText : inputType == InputType.Password ? new string('*', mValue.Length) : mValue; }
 
 	string Validate(string text)
 	{
@@ -331,6 +331,22 @@ public class UIProgressBar : MonoBehaviour
 public class UISlider : UIProgressBar
 {
 	public float sliderValue { get { return value; } set { this.value = value; } }
+
+	// A press or drag sets the value from where the finger is along the background (left 0, right 1).
+	void OnPress(bool pressed) { if (pressed) Seek(); }
+	void OnDrag(Vector2 delta) { Seek(); }
+
+	void Seek()
+	{
+		UIWidget w = backgroundWidget != null ? backgroundWidget : GetComponent<UIWidget>();
+		UIRoot root = NGUITools.FindInParents<UIRoot>(transform);
+		if (w == null || root == null) return;
+		Vector2 s = UICamera.lastTouchPosition;
+		float adj = root.pixelSizeAdjustment;
+		Vector3 p = w.transform.InverseTransformPoint(root.transform.TransformPoint(new Vector3((s.x - Screen.width * 0.5f) * adj, (s.y - Screen.height * 0.5f) * adj, 0f)));
+		Vector3[] c = w.localCorners;
+		value = (p.x - c[0].x) / (c[2].x - c[0].x);
+	}
 }
 
 public class UIPopupList : MonoBehaviour
@@ -353,6 +369,23 @@ public class UIPopupList : MonoBehaviour
 			current = this;
 			EventDelegate.Execute(onChange);
 			current = old;
+		}
+	}
+
+	// A click opens the list: a "Drop-down" child with one tappable label per item; a click on an item selects it and closes the list.
+	void OnClick()
+	{
+		Transform open = transform.Find("Drop-down");
+		if (open != null) { Destroy(open.gameObject); return; }
+		GameObject list = NGUITools.AddChild(gameObject);
+		list.name = "Drop-down";
+		for (int i = 0; i < items.Count; i++)
+		{
+			UILabel l = NGUITools.AddChild<UILabel>(list);
+			l.name = l.text = items[i];
+			l.transform.localPosition = new Vector3(0f, -30f * (i + 1), 0f);
+			l.gameObject.AddComponent<BoxCollider>().size = new Vector3(l.width, 30f, 1f);
+			UIEventListener.Get(l.gameObject).onClick = go => { Destroy(list); value = go.name; };
 		}
 	}
 }

@@ -35,6 +35,7 @@ namespace UnityEngine
 		{
 			foreach (GameObject go in _objects) { go._destroyed = true; foreach (Component c in go._components) c._destroyed = true; }
 			_objects.Clear(); _behaviours.Clear(); _coroutines.Clear(); _invokes.Clear(); _destroys.Clear();
+			foreach (var kv in _assets) kv.Value._destroyed = true; // a cached asset of the last world reads as null
 			_scenes.Clear(); _assets.Clear(); _asyncLoads.Clear(); _web.Clear();
 			_pendingLoad = -1; _pendingAdditive = false; _suspend = 0; _inEndOfFrame = false;
 			PrefsFile = null; QuitRequested = false;

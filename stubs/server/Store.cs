@@ -283,6 +283,7 @@ namespace GameServer
 			JsonObject baseData = Arg(p, 1) as JsonObject;
 			if (baseData == null || Arg(p, 2) != null && !(Arg(p, 2) is JsonObject)) throw new RpcError(-32602, "Invalid params: base and event data must be objects");
 			t.Events.Add(new JsonObject { ["kind"] = kind, ["base"] = baseData.DeepClone(), ["data"] = Arg(p, 2)?.DeepClone() });
+			Program.Log("telemetry session " + Str(p, 0) + " keeps " + kind + " event " + t.Events.Count + ": " + baseData["tag"] + " at " + baseData["location"]);
 			return t.Events.Count;
 		}
 
