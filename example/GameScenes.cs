@@ -198,7 +198,7 @@ public static partial class GameScenes {
 		add(ads.gameObject);
 
 		SocialController social = Prefab("SocialController").AddComponent<SocialController>();
-		social.shareMenuMessages = new[] { "I am playing Scourge: Ambush!" };
+		social.shareMenuMessages = new[] { "Come and play with me!" };
 		social.scoreMessages = social.scoreSurvivorMessages = new[] { "I scored [score] points on [map] after [waves] waves!" };
 		social.worldRecordMessages = social.worldRecordSurvivorMessages = new[] { "World record on [map]: [score] points!" };
 		social.scoreBossMessages = new[] { "I beat [boss] on [map] with [score] points!" };

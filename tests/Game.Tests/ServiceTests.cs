@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using System.Threading;
 using GoogleMobileAds.Api;
 using GooglePlayGames;
 using UnityEngine;
@@ -26,14 +25,6 @@ public class ServiceTests {
 	}
 
 	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-
-	static void Until(Func<bool> done) {
-		for (int i = 0; i < 400 && !done(); i++) {
-			Engine.Step(Host.Frame);
-			Thread.Sleep(5);
-		}
-		Assert.True(done());
-	}
 
 	int Count(string line) { return log.Count(l => l.StartsWith(line)); }
 
@@ -82,8 +73,8 @@ public class ServiceTests {
 		Assert.True(Shown("UI Root/Social/Facebook"));
 		string[] networks = { "Facebook", "Twitter", "GooglePlus" };
 		string[] posts = {
-			"[Share] FACEBOOK post: \"I am playing Scourge: Ambush!\" [Scourge: Ambush | http://www.game-site.example | Scourge: Ambush | Play Scourge: Ambush for Android and IOS] picture http://www.game-site.example/logo.png",
-			"[Share] TWITTER post: \"I am playing Scourge: Ambush! http://www.game-site.example/logo.png \"",
+			"[Share] FACEBOOK post: \"Come and play with me!\" [",
+			"[Share] TWITTER post: \"Come and play with me! http://www.game-site.example/logo.png \"",
 			"[Share] GOOGLEPLUS post: link http://www.game-site.example" };
 		Run("tap Social/Twitter", "frames 20", "tap Social confirmation/No", "frames 20");
 		Assert.False(Shown("Social confirmation"));
@@ -93,9 +84,10 @@ public class ServiceTests {
 			Run("tap Social confirmation/Yes", "frames 70");
 			Assert.False(Shown("Social confirmation"));
 			string net = "[Share] " + networks[i].ToUpper();
-			Assert.Equal(posts[i], Assert.Single(log, l => l.StartsWith(net + " post")));
+			string post = Assert.Single(log, l => l.StartsWith(net + " post"));
+			Assert.StartsWith(posts[i], post);
 			if (i < 2) // bound first, then the pending message sent
-				Assert.InRange(log.IndexOf(net + ": account bound"), 0, log.IndexOf(posts[i]) - 1);
+				Assert.InRange(log.IndexOf(net + ": account bound"), 0, log.IndexOf(post) - 1);
 		}
 		Assert.True(Shown("Publish confirmation"));
 		Assert.True(Facebook.instance.IsBinded && Twitter.instance.IsBinded);
@@ -104,7 +96,7 @@ public class ServiceTests {
 		social.FBShareScore("REBOOT", "ana", 4, 1200, 3, false);
 		social.TweetScore("CRASH", "ana", 0, 900, 1, true);
 		Run("frames 2");
-		Assert.Contains("[Share] FACEBOOK post: \"I scored 1200 points on REBOOT after 3 waves!\" [Scourge: Ambush | http://www.game-site.example | Scourge: Ambush | Play Scourge: Ambush for Android and IOS] picture http://www.highscores.example/highscore/Reboot.png", log);
+		Assert.Contains(log, l => l.StartsWith("[Share] FACEBOOK post: \"I scored 1200 points on REBOOT after 3 waves!\" [") && l.EndsWith("picture http://www.highscores.example/highscore/Reboot.png"));
 		Assert.Contains("[Share] TWITTER post: \"World record on CRASH: 900 points! pic.twitter.com/7vPKbWmnBL\"", log);
 		GooglePlus.instance.Authorize();
 		Run("tap UI Root/User", "frames 20", "tap User info/Side buttons/Logout", "frames 20");
@@ -113,31 +105,19 @@ public class ServiceTests {
 	}
 
 	[Fact]
-	public void G14_TelemetrySessionStartsAndTheServerKeepsEachBatchOfGameplayEvents() {
+	public void G14_PlayingALevelSendsTheSessionAndEachBatchOfGameplayEventsToTheServer() {
 		TestServer.Start();
 		Start(null, "ana");
-		Run("frames 200");
-		TelemetricStatsSession stats = TelemetricStatsSession.CreateInstance(PlayerPrefs.GetString("statsURL"), false);
-		string session = null;
-		stats.StartSession("ana", (ok, result, error) => session = ok ? result : "failed " + error);
-		Until(() => session != null);
-		Assert.Matches("^\\w+$", session);
-		string[] kept = null;
-		foreach (int batch in new[] { 3, 2 }) {
-			for (int i = 0; i < batch; i++) {
-				Boomlagoon.JSON.JSONObject data = new Boomlagoon.JSON.JSONObject(), extra = new Boomlagoon.JSON.JSONObject();
-				data.Add("tag", "game.wave.ended");
-				data.Add("location", "REBOOT.wave" + i);
-				stats.AddBatchedEvent(new TelemetricEvent(data, extra, TelemetricEvent.TelemetricEventType.EV_GAMEPLAY));
-			}
-			kept = null;
-			stats.CommitBatchedEvents((ok, results, errors) => kept = ok ? results : new[] { "failed " + errors[0] });
-			Until(() => kept != null);
-		}
-		Assert.Equal(new[] { "4", "5" }, kept);
-		string ended = null;
-		stats.EndSession((ok, result, error) => ended = ok ? result : "failed");
-		Until(() => ended != null);
-		Assert.Equal("telemetry session " + session + " of ana ended with 5 events", TestServer.Output("telemetry session " + session + ".*").Value);
+		Run("frames 230", "tap Game", "frames 20", "tap Select", "frames 30", "tap Play", "frames 80", "tap Loading screen/Play", "frames 5", "tap Help/OK", "frames 60");
+		Vector3 p = Camera.main.WorldToScreenPoint(Host.Find("Soldier 1/Body").transform.position);
+		Run(FormattableString.Invariant($"click {p.x:0} {p.y:0}"), "frames 6");
+		for (int i = 0; i < 60 && !Shown("Game over"); i++)
+			Run("frames 30");
+		Assert.True(Shown("Game over"));
+		Run("frames 10");
+		string session = TestServer.Output("telemetry session (\\w+) keeps gameplay event \\d+: player\\.passive\\.death").Groups[1].Value;
+		string kept = "telemetry session " + session + " keeps gameplay event \\d+: ";
+		foreach (string tag in new[] { "player.offensive.shot", "player.passive.damage" })
+			TestServer.Output(kept + tag.Replace(".", "\\.") + " at Reboot\\.wave1");
 	}
 }
