@@ -86,6 +86,7 @@ public class RuleTests {
 			CheatManager.Instance.ManageCode(code);
 			Assert.Equal(want, flags());
 		}
+		typeof(CheatManager).GetField("_instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 	}
 
 	[Fact]
