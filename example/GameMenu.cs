@@ -120,7 +120,7 @@ public static partial class GameScenes {
 		Engine.RegisterAsset("Localization/English", Text("English", "GAME = GAME\nLEADERBOARDS = LEADERBOARDS\nHELP = HELP\nABOUT = ABOUT"));
 		Engine.RegisterAsset("Localization/Spanish", Text("Spanish", "GAME = JUEGO\nLEADERBOARDS = CLASIFICACIONES\nHELP = AYUDA\nABOUT = CRÉDITOS"));
 		bb.labels = labels.ToArray();
-		bb.outbreakSprite = Button("Scourge Outbreak", bar.transform, root, "OnScourgeOutbreak").GetComponent<UISprite>();
+		bb.outbreakSprite = Button("Outbreak", bar.transform, root, "OnScourgeOutbreak").GetComponent<UISprite>();
 		bb.outbreakSprite.spriteName = "scourge_outbreak";
 		mc.buttonBar = bar;
 		mc.topButtons = new[] { Button("User", r, root, "OnUser", "USER"), Button("Setup", r, root, "OnSetup", "SETUP") };
@@ -298,7 +298,7 @@ public static partial class GameScenes {
 		mc.modifyMailWindow = mail.GetComponent<AbstractAppear>();
 
 		// Setup: audio, gyroscope, sensitivity, language, and its marker line.
-		SetupWindow setup = Win<SetupWindow>("Setup", r);
+		SetupWindow setup = Win<SetupWindow>("Setup window", r);
 		setup.audioToggle = Toggle("Audio", setup.transform, setup, "OnAudio");
 		setup.gyroscopeToggle = Toggle("Gyroscope", setup.transform, setup, "OnGyroscope");
 		UISprite slider = Sprite("Sensitivity", setup.transform, "slider_background", 300, 20);
@@ -316,7 +316,7 @@ public static partial class GameScenes {
 		marker.line = Sprite("Line", marker.transform, "marker_line", 200, 4);
 		marker.line.type = UISprite.Type.Filled;
 		marker.point = Sprite("Point", marker.transform, "marker_point", 12, 12);
-		marker.duration = 0.3f;
+		marker.duration = 0.5f; // outlasts the window's fade
 		marker.animationCurve = Curve();
 		marker.menuController = mc;
 		marker.synchronized = new AbstractAppear[0];

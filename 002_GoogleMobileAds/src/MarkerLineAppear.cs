@@ -34,6 +34,9 @@ public class MarkerLineAppear : AbstractAppear {
 		_isAnimating = true;
 		_forwards = forwards;
 		_animationStartTime = Time.realtimeSinceStartup;
+		if (menuController != null) {
+			menuController.SetMoving (gameObject, true);
+		}
 		if (forwards) {
 			point.alpha = 1;
 		}
@@ -56,6 +59,9 @@ public class MarkerLineAppear : AbstractAppear {
 		float elapsedTime = Time.realtimeSinceStartup - _animationStartTime;
 		if (elapsedTime > duration) {
 			_isAnimating = false;
+			if (menuController != null) {
+				menuController.SetMoving (gameObject, false);
+			}
 			if (!_forwards) {
 				point.alpha = 0;
 				gameObject.SetActive (false);
