@@ -1,4 +1,4 @@
-// The HUD's controls (shot, shockwave, shield, pause, switch weapon, reload swipe), its effects, the pause menu with its setup window and main-menu confirmation, and the game camera's gyroscope.
+// The HUD's controls (shot, shockwave, shield, pause, switch weapon, reload swipe), its effects, the pause menu with its setup window and main-menu confirmation, the game camera's gyroscope and the bonus weapon.
 using System;
 using UnityEngine;
 
@@ -10,6 +10,8 @@ public static partial class GameScenes {
 		Transform r = root.transform;
 		h.shotButton.transform.localPosition = new Vector3(560, -120, 0);
 		h.swButton.transform.localPosition = new Vector3(560, 0, 0);
+		h.avatarSprite.transform.localPosition = Vector3.zero; // on their areas (a new child keeps its world position)
+		h.ammoTable.transform.localPosition = Vector3.zero;
 		Listen(h.shotButton, HUDEvent.EventType.SHOT, 80, 80);
 		Listen(h.swButton, HUDEvent.EventType.SHOCKWAVE, 80, 80);
 		Listen(h.avatarSprite.gameObject, HUDEvent.EventType.SHIELD, 64, 64);
@@ -64,6 +66,24 @@ public static partial class GameScenes {
 		Button("Cancel", setupObj.transform, setupObj, "OnCancel", "CANCEL");
 		setup.pauseMenu = pause;
 		pm.setupWindow = setupObj.GetComponent<AbstractAppear>();
+	}
+
+	// The bonus weapon a "weapon" spawn drops: its pickup holds the weapon prefab.
+	static void BonusWeapons(PickupController pc) {
+		WeaponBarracuda w = Prefab("Barracuda weapon").AddComponent<WeaponBarracuda>();
+		w.name = "Barracuda";
+		w.damage = 1f;
+		w.cadence = 0.3f;
+		w.ammo = 6;
+		w.impacts = 3;
+		w.spread = 10f;
+		w.bulletPrefab = Collectible<UIBullet>("Barracuda bullet", "bullet_barracuda").gameObject;
+		w.shotPrefab = w.shotHitPrefab = w.shotElementPrefab = w.shotDropshipPrefab = Shot("Barracuda shot");
+		w.mainSpriteName = "weapon_barracuda";
+		w.glowSpriteName = "weapon_barracuda_glow";
+		w.buttonSpriteName = "button_barracuda";
+		pc.weaponBarracudaPrefab = Pickup("Barracuda", PickupBehavior.PickupType.Weapon);
+		pc.weaponBarracudaPrefab.GetComponent<PickupBehavior>().weaponPickupPrefab = w.gameObject;
 	}
 
 	// A HUD button: a collider and a ButtonListener sending its press and release as a HUDEvent.

@@ -220,6 +220,7 @@ public static partial class GameScenes {
 		w.glowSpriteName = "weapon_standard_glow";
 		w.buttonSpriteName = "button_standard";
 		pc.weaponStandardPrefab = w.gameObject;
+		BonusWeapons(pc); // example/Hud.cs
 		return o;
 	}
 }

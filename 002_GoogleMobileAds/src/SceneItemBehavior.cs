@@ -95,6 +95,7 @@ public class SceneItemBehavior : SpawnBehavior, IDamagable {
 	public void Appear()
 	{
 		gameObject.SetActive(true);
+		SetVisible(true);
 
 		Enable();
 	}
