@@ -5,6 +5,7 @@ using System.Net.Sockets;
 using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G6 accounts from the menu with the server stand-in running, and the JSON-RPC transport under them.
 public class AccountTests {
@@ -21,14 +22,6 @@ public class AccountTests {
 		Run("frames 230", "tap \"First login advice/No\"", "frames 20", "tap UI Root/User", "frames 20");
 		Assert.True(Shown("Login"));
 	}
-
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-	static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 
 	// An account made straight through LoginSession (setup, not the job under test).
 	static void Account(string user, string pass) {

@@ -3,10 +3,10 @@ using System.Linq;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G11: each boss level played from the host; the host sends the animation events the Animator stand-in does not raise.
 public class BossTests {
-	static void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
 	static PlayerController Player { get { return PlayerController.Instance; } }
 
 	static void Play(string level) {

@@ -3,12 +3,11 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 public class HudTests {
-	static void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
 	static void Press(string at, int frames = 0) { Run("touch " + at, "frames " + frames, "touch", "frames 3"); }
 	static int Ammo() { return PlayerController.Instance.GetCurrentWeapon().GetCurrentAmmo(); }
-	static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 
 	// G9: touches and HUD buttons in a level (Garden: one soldier, then a weapon pickup).
 	[Fact]
@@ -64,7 +63,6 @@ public class HudTests {
 		Assert.Equal("OBJECTIVE COMPLETE", Text("Confirmation/Title")); // it killed the wave's soldier
 	}
 
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
 	static bool Music() { return AudioController.Instance.GetAudioSource("Garden").isPlaying; }
 
 	// G10: the pause menu (Escape), its help, setup, main menu, restart and next level; the help on first play.

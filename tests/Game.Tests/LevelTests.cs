@@ -8,11 +8,10 @@ using Boomlagoon.JSON;
 using UnityEngine;
 using Xunit;
 using Status = LevelAssetDescription.LevelStatus;
+using static Commands;
 
 // G7-G8: level selection, the loading screen, playing REBOOT's waves to its end; the rules they rest on.
 public class LevelTests {
-	static void Run(params string[] commands) { foreach (string c in commands) Host.Run(c); }
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
 	static string At(Transform t) { Vector3 p = Camera.main.WorldToScreenPoint(t.position); return FormattableString.Invariant($"{p.x:0} {p.y:0}"); }
 	static void Tap(GameObject o) { UICamera.Tap(o); Run("frames 1"); } // "tap PATH" for one of same-named siblings
 	static void Until(Func<bool> done) { for (int i = 0; i < 900 && !done(); i++) Run("frames 1"); Assert.True(done()); }

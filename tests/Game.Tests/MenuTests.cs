@@ -1,16 +1,10 @@
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G2-G5: the main menu's levels, character selection, setup, help and about, and the cheat window, through the host's typed commands.
 public class MenuTests {
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-
 	static T Get<T>(string path) where T : Component { return Host.Find(path).GetComponent<T>(); }
 
 	// The menu on a first run, its first-login advice answered.

@@ -2,6 +2,7 @@ using System.Collections.Generic;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G19 the first navigation system, on the example's "navigation" and "nav-gameover" scenes, with the server stand-in.
 public class NavTests {
@@ -12,13 +13,6 @@ public class NavTests {
 		Engine.Reset();
 	}
 
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-	static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 	static string Box() { return Text("MessageBox(Clone)/Title") + ": " + Text("MessageBox(Clone)/Body/Anchor/Offset/Text"); }
 
 	// Setup through the program's sessions: an account (then logged in) with a best score on each tag.

@@ -1,6 +1,7 @@
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
@@ -9,11 +10,6 @@ public class PhotoCubeTests {
 	public PhotoCubeTests() {
 		Engine.Reset();
 		Host.Start("photo-cubes");
-	}
-
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
 	}
 
 	static GameObject Get(string path) { return Host.Find(path); }

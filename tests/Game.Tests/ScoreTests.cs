@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G12-G13 the menu's leaderboards, the game-over and level-complete screens, with the server stand-in running.
 public class ScoreTests {
@@ -12,14 +13,6 @@ public class ScoreTests {
 		TestServer.Start();
 		Engine.Reset();
 	}
-
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-	static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 
 	// A player who makes an account and logs in (the last one stays logged in), then sends a score the way the game does.
 	static void Seed(string user, string tag, int score) {

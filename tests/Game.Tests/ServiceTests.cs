@@ -6,6 +6,7 @@ using GoogleMobileAds.Api;
 using GooglePlayGames;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G14-G17: telemetry, social sharing, ads and the Play Games test scene, driven through the host's typed commands.
 public class ServiceTests {
@@ -18,13 +19,6 @@ public class ServiceTests {
 			PlayerPrefs.SetString("user", user);
 		Host.Start(scene);
 	}
-
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
 
 	int Count(string line) { return log.Count(l => l.StartsWith(line)); }
 

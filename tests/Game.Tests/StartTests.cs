@@ -2,16 +2,10 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // G1: the game's start from build scene 0, driven through the host's typed commands.
 public class StartTests {
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
-	}
-
-	static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
-
 	static void Start(string prefsFile) {
 		Engine.Reset();
 		Engine.PrefsFile = prefsFile;

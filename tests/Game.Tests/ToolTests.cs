@@ -6,6 +6,7 @@ using System.Reflection;
 using System.Threading;
 using UnityEngine;
 using Xunit;
+using static Commands;
 
 // The developer tools (issue 12), each run from the example's tool scenes.
 public class ToolTests {
@@ -14,11 +15,6 @@ public class ToolTests {
 	public ToolTests() {
 		Engine.Reset();
 		Application.RegisterLogCallback((c, s, t) => log.Add(t + " " + c));
-	}
-
-	static void Run(params string[] commands) {
-		foreach (string c in commands)
-			Host.Run(c);
 	}
 
 	// Frames until the condition holds (the server answers in real time).
