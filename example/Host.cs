@@ -135,7 +135,7 @@ public static class Host {
 			Renderer r = o.renderer;
 			if (r != null && r.enabled) {
 				Texture2D t = r.sharedMaterial != null ? r.sharedMaterial.mainTexture as Texture2D : null;
-				Console.WriteLine(p + ": " + r.GetType().Name + " at " + o.transform.position + (o.transform.rotation != Quaternion.identity ? " angles " + o.transform.eulerAngles : "") + (t != null ? " texture " + t.width + "x" + t.height + " " + t.GetPixel(0, 0) : ""));
+				Console.WriteLine(p + ": " + r.GetType().Name + " at " + o.transform.position + (o.transform.rotation != Quaternion.identity ? " angles " + o.transform.eulerAngles : "") + (t != null ? " texture " + t.width + "x" + t.height + " " + t.GetPixel(0, 0) : "") + Pixel(o.transform.position));
 			}
 			foreach (UIWidget w in o.GetComponents<UIWidget>()) {
 				if (!w.isVisible)
@@ -146,6 +146,12 @@ public static class Host {
 				Console.WriteLine(p + ": " + (l != null ? "label \"" + l.text + "\"" : s != null ? "sprite " + s.spriteName : x != null ? "texture " + (x.mainTexture != null ? x.mainTexture.name : "none") : "widget"));
 			}
 		}
+	}
+
+	// Where a `click` or `touch` reaches it, when the main camera sees it.
+	static string Pixel(Vector3 at) {
+		Vector3 s = Camera.main != null ? Camera.main.WorldToScreenPoint(at) : Vector3.zero;
+		return s.z > 0 && s.x >= 0 && s.y >= 0 && s.x < Engine.ScreenWidth && s.y < Engine.ScreenHeight ? " pixel " + F(Mathf.Round(s.x)) + " " + F(Mathf.Round(s.y)) : "";
 	}
 
 	static string F(float v) { return v.ToString("0.##", CultureInfo.InvariantCulture); }
