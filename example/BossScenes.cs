@@ -1,6 +1,7 @@
 // The boss levels' objects (the Dropship "Wasp" and its engines, Blur and its copies, Phase and its barrels) and the HUD's boss health bars.
 using System;
 using UnityEngine;
+using static GameScenes;
 
 public static class BossScenes {
 	static GameObject explosion, teleport;
@@ -35,16 +36,6 @@ public static class BossScenes {
 			m.AddComponent<HelpMessage>().label = m.AddComponent<UILabel>();
 			gui.helpMessagePrefab = m;
 		}
-	}
-
-	static GameObject Part(string name, GameObject parent, Vector3 local, params Type[] comps) {
-		GameObject o = new GameObject(name);
-		o.transform.parent = parent.transform;
-		o.transform.localPosition = local;
-		o.layer = parent.layer;
-		foreach (Type t in comps)
-			o.AddComponent(t);
-		return o;
 	}
 
 	// A bar: the fill sprite (colours by health level: last, middle, first) and a table of weak points, inactive until its boss spawns.
@@ -160,16 +151,10 @@ public static class BossScenes {
 	}
 
 	static SceneItemBehavior Barrel(int id, Vector3 at) {
-		GameObject o = new GameObject("Barrel " + id, typeof(MeshRenderer), typeof(BoxCollider), typeof(DamageController));
-		o.tag = "SceneItem";
-		o.transform.position = at;
-		o.GetComponent<DamageController>().root = o;
-		SceneItemBehavior b = o.AddComponent<SceneItemBehavior>();
-		b.id = id;
+		SceneItemBehavior b = LevelScenes.Barrel(id, at);
 		b.initialHealth = 2;
 		b.teleportPS = teleport;
 		b.explosionPrefab = explosion;
-		b.energyWavePrefab = Part("Energy wave", o, Vector3.zero, typeof(MeshRenderer));
 		b.energyWavePrefab.renderer.sharedMaterial = new Material(Shader.Find("Energy"));
 		return b;
 	}

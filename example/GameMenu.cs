@@ -299,14 +299,7 @@ public static partial class GameScenes {
 
 		// Setup: audio, gyroscope, sensitivity, language, and its marker line.
 		SetupWindow setup = Win<SetupWindow>("Setup window", r);
-		setup.audioToggle = Toggle("Audio", setup.transform, setup, "OnAudio");
-		setup.gyroscopeToggle = Toggle("Gyroscope", setup.transform, setup, "OnGyroscope");
-		UISprite slider = Sprite("Sensitivity", setup.transform, "slider_background", 300, 20);
-		slider.gameObject.AddComponent<BoxCollider>().size = new Vector3(300, 20, 1);
-		setup.sensitivitySlider = slider.gameObject.AddComponent<UISlider>();
-		setup.sensitivitySlider.backgroundWidget = slider;
-		setup.sensitivitySlider.foregroundWidget = Sprite("Foreground", slider.transform, "slider_foreground", 300, 20);
-		setup.sensitivitySlider.onChange.Add(new EventDelegate(setup, "OnSlider"));
+		SetupControls(setup);
 		UISprite language = Sprite("Language", setup.transform, "popup", 200, 40);
 		language.gameObject.AddComponent<BoxCollider>().size = new Vector3(200, 40, 1);
 		language.gameObject.AddComponent<UIPopupList>().textLabel = Label("Label", language.transform, "");
@@ -358,6 +351,18 @@ public static partial class GameScenes {
 		Label("Text", p.transform, "CREDITS\nProgramming\nArt\nSound\nThanks for playing!");
 		p.gameObject.AddComponent<CreditsPanelBehavior>().scrollSpeed = 300f;
 		return window;
+	}
+
+	// The setup window's audio and gyroscope toggles and its sensitivity slider.
+	static void SetupControls(SetupWindow setup) {
+		setup.audioToggle = Toggle("Audio", setup.transform, setup, "OnAudio");
+		setup.gyroscopeToggle = Toggle("Gyroscope", setup.transform, setup, "OnGyroscope");
+		UISprite slider = Sprite("Sensitivity", setup.transform, "slider_background", 300, 20);
+		slider.gameObject.AddComponent<BoxCollider>().size = new Vector3(300, 20, 1);
+		setup.sensitivitySlider = slider.gameObject.AddComponent<UISlider>();
+		setup.sensitivitySlider.backgroundWidget = slider;
+		setup.sensitivitySlider.foregroundWidget = Sprite("Foreground", slider.transform, "slider_foreground", 300, 20);
+		setup.sensitivitySlider.onChange.Add(new EventDelegate(setup, "OnSlider"));
 	}
 
 	// A level thumbnail for the level selection table.

@@ -17,7 +17,7 @@ public static partial class GameScenes {
 	}
 
 	// ---- builders ----
-	static GameObject Obj(string name, Transform parent, params Type[] comps) {
+	internal static GameObject Obj(string name, Transform parent, params Type[] comps) {
 		GameObject o = new GameObject(name);
 		if (parent != null) {
 			o.transform.parent = parent;
@@ -25,6 +25,13 @@ public static partial class GameScenes {
 		}
 		foreach (Type t in comps)
 			o.AddComponent(t);
+		return o;
+	}
+
+	// A child at a local position, on its parent's layer.
+	internal static GameObject Part(string name, GameObject parent, Vector3 local, params Type[] comps) {
+		GameObject o = Obj(name, parent.transform, comps);
+		o.transform.localPosition = local;
 		return o;
 	}
 
@@ -44,7 +51,7 @@ public static partial class GameScenes {
 		return s;
 	}
 
-	static UILabel Label(string name, Transform parent, string text) {
+	internal static UILabel Label(string name, Transform parent, string text = "") {
 		UILabel l = Obj(name, parent).AddComponent<UILabel>();
 		l.text = text;
 		return l;

@@ -54,14 +54,7 @@ public static partial class GameScenes {
 
 		GameObject setupObj = HudWindow("Setup", r, "SETUP");
 		SetupWindow setup = setupObj.AddComponent<SetupWindow>();
-		setup.audioToggle = Toggle("Audio", setupObj.transform, setup, "OnAudio");
-		setup.gyroscopeToggle = Toggle("Gyroscope", setupObj.transform, setup, "OnGyroscope");
-		UISprite slider = Sprite("Sensitivity", setupObj.transform, "slider_background", 300, 20);
-		slider.gameObject.AddComponent<BoxCollider>().size = new Vector3(300, 20, 1);
-		setup.sensitivitySlider = slider.gameObject.AddComponent<UISlider>();
-		setup.sensitivitySlider.backgroundWidget = slider;
-		setup.sensitivitySlider.foregroundWidget = Sprite("Foreground", slider.transform, "slider_foreground", 300, 20);
-		setup.sensitivitySlider.onChange.Add(new EventDelegate(setup, "OnSlider"));
+		SetupControls(setup);
 		Button("Save", setupObj.transform, setupObj, "OnSave", "SAVE");
 		Button("Cancel", setupObj.transform, setupObj, "OnCancel", "CANCEL");
 		setup.pauseMenu = pause;

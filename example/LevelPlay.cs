@@ -69,6 +69,20 @@ public static partial class GameScenes {
 		return o;
 	}
 
+	// An inactive UIDialogWindow: title, text, and its OK, Yes and No buttons.
+	static UIDialogWindow DialogWindow(string name, Transform parent) {
+		GameObject o = Sprite(name, parent, "dialog_window", 400, 200).gameObject;
+		UIDialogWindow dw = o.AddComponent<UIDialogWindow>();
+		dw.titleText = Label("Title", o.transform, "");
+		dw.background = o.GetComponent<UIWidget>();
+		dw.windowText = Label("Text", o.transform, "");
+		dw.okButtonText = Button("OK", o.transform, o, "True", "OK").GetComponentInChildren<UILabel>();
+		dw.trueButtonText = Button("Yes", o.transform, o, "True", "Yes").GetComponentInChildren<UILabel>();
+		dw.falseButtonText = Button("No", o.transform, o, "False", "No").GetComponentInChildren<UILabel>();
+		o.SetActive(false);
+		return dw;
+	}
+
 	static GameObject HudPrefab() {
 		GameObject root = Prefab("HUDController");
 		root.layer = ui;
@@ -149,16 +163,7 @@ public static partial class GameScenes {
 		// Windows: game over, level complete, the confirmation and the first-play help.
 		h.gameOverScreen = HudWindow("Game over", r, "GAME OVER").GetComponent<AbstractAppear>();
 		h.bossLevelCompleteScreen = HudWindow("Level complete", r, "LEVEL COMPLETE").GetComponent<AbstractAppear>();
-		GameObject confirm = Sprite("Confirmation", r, "dialog_window", 400, 200).gameObject;
-		UIDialogWindow dw = confirm.AddComponent<UIDialogWindow>();
-		dw.titleText = Label("Title", confirm.transform, "");
-		dw.background = confirm.GetComponent<UIWidget>();
-		dw.windowText = Label("Text", confirm.transform, "");
-		dw.okButtonText = Button("OK", confirm.transform, confirm, "True", "OK").GetComponentInChildren<UILabel>();
-		dw.trueButtonText = Button("Yes", confirm.transform, confirm, "True", "Yes").GetComponentInChildren<UILabel>();
-		dw.falseButtonText = Button("No", confirm.transform, confirm, "False", "No").GetComponentInChildren<UILabel>();
-		confirm.SetActive(false);
-		h.confirmationWindow = dw;
+		h.confirmationWindow = DialogWindow("Confirmation", r);
 		GameObject help = Sprite("Help", r, "help_ingame", 1280, 720).gameObject;
 		help.AddComponent<HelpScreenIngame>().HUD = hud.gameObject;
 		Button("OK", help.transform, help, "EnableHUD", "OK");

@@ -5,6 +5,7 @@ using System.IO;
 using System.Reflection;
 using Boomlagoon.JSON;
 using UnityEngine;
+using static GameScenes;
 
 public static class LevelScenes {
 	static readonly string[] levels = { "REBOOT", "NEXUS", "GARDEN", "ENTRANCE", "CRASH", "OUTPOST", "VENDETTA", "BACKBONE", "PODS",
@@ -72,13 +73,6 @@ public static class LevelScenes {
 		BossScenes.Add(data.data.name);
 	}
 
-	static GameObject Part(string name, GameObject parent, Vector3 local, params Type[] comps) {
-		GameObject o = new GameObject(name, comps);
-		o.transform.parent = parent.transform;
-		o.transform.localPosition = local;
-		return o;
-	}
-
 	static void Soldier(int id, string zone, Vector3 at) {
 		GameObject o = new GameObject("Soldier " + id);
 		o.tag = "Enemy";
@@ -104,7 +98,7 @@ public static class LevelScenes {
 
 	static GameObject explosion;
 
-	static void Barrel(int id, Vector3 at) {
+	internal static SceneItemBehavior Barrel(int id, Vector3 at) {
 		GameObject o = new GameObject("Barrel " + id, typeof(MeshRenderer), typeof(BoxCollider), typeof(DamageController));
 		o.tag = "SceneItem";
 		o.transform.position = at;
@@ -113,5 +107,6 @@ public static class LevelScenes {
 		b.id = id;
 		b.energyWavePrefab = Part("Energy wave", o, Vector3.zero, typeof(MeshRenderer));
 		b.explosionPrefab = explosion;
+		return b;
 	}
 }

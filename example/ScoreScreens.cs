@@ -25,16 +25,7 @@ public static partial class GameScenes {
 			g.twitterButton = Button("Twitter", o.transform, o, "OnTwitter").collider;
 			g.googlePlusButton = Button("GooglePlus", o.transform, o, "OnGooglePlus").collider;
 		}
-		GameObject dialog = Sprite("Dialog", r, "dialog_window", 400, 200).gameObject;
-		UIDialogWindow dw = dialog.AddComponent<UIDialogWindow>();
-		dw.titleText = Label("Title", dialog.transform, "");
-		dw.background = dialog.GetComponent<UIWidget>();
-		dw.windowText = Label("Text", dialog.transform, "");
-		dw.okButtonText = Button("OK", dialog.transform, dialog, "True", "OK").GetComponentInChildren<UILabel>();
-		dw.trueButtonText = Button("Yes", dialog.transform, dialog, "True", "Yes").GetComponentInChildren<UILabel>();
-		dw.falseButtonText = Button("No", dialog.transform, dialog, "False", "No").GetComponentInChildren<UILabel>();
-		dialog.SetActive(false);
-		h.dialogWindow = dw;
+		h.dialogWindow = DialogWindow("Dialog", r);
 		GameObject busy = Sprite("Loading icon", r, "loading_icon", 64, 64).gameObject;
 		busy.AddComponent<LoadingIconBehavior>().updateTime = 0.1f;
 		busy.SetActive(false);

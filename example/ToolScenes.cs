@@ -1,6 +1,7 @@
 // The developer tools' scenes: log overlays, the test scenes against the server, the server admin window, the small tools.
 using System;
 using UnityEngine;
+using static GameScenes;
 
 public static class ToolScenes {
 	public static void Register() {
@@ -15,21 +16,6 @@ public static class ToolScenes {
 			Obj("FindMissingScripts", null, typeof(FindMissingScriptsInGame));
 			Obj("Camera", null, typeof(EnableCameraDepthInForward)).tag = "MainCamera";
 		});
-	}
-
-	static GameObject Obj(string name, Transform parent, params Type[] comps) {
-		GameObject o = new GameObject(name);
-		if (parent != null)
-			o.transform.parent = parent;
-		foreach (Type t in comps)
-			o.AddComponent(t);
-		return o;
-	}
-
-	static UILabel Label(string name, Transform parent, string text = "") {
-		UILabel l = Obj(name, parent).AddComponent<UILabel>();
-		l.text = text;
-		return l;
 	}
 
 	static Transform UICam() {
