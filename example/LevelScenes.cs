@@ -51,6 +51,7 @@ public static class LevelScenes {
 		SoldierBehavior.ClearAllSoldiers();
 		StandardSoldierBehavior.ClearAllStdSoldiers();
 		SceneItemBehavior.ClearAllSceneItems();
+		BossBehavior.ClearBosses();
 	}
 
 	static string SceneName(string level) { return CultureInfo.InvariantCulture.TextInfo.ToTitleCase(level.ToLowerInvariant()); }

@@ -326,10 +326,9 @@ public class HUDController : MonoBehaviour {
         //Wait for wave complete blink to finish before enabling Crosshair
         yield return new WaitForSeconds(blinkBehavior.duration);
         
-        _playerController.WaveStarted();
-        
         Destroy(waveCompleteObject);
         _spawnController.LoadSequence();
+        _playerController.WaveStarted();
     }
     
     protected void InitializeAttributes() {

@@ -23,6 +23,7 @@ public class MainMenuButtonBehavior : MonoBehaviour {
 		dialog.SetActive (false);
 		if (choice == true) {
 			Time.timeScale = 1;
+			GameController.Instance.ResetCachedData();
 			Application.LoadLevel("menu");
 		} else {
 			this.gameObject.SetActive(true);

@@ -167,6 +167,7 @@ public class NavigationController : MonoBehaviour
 	}
 
 	private void LoadScene(string scene) {
+		levelHistory.Clear();
 		ShowLevel("Loading");
 		_loadingAsyncOp = Application.LoadLevelAsync(scene);
 	}

@@ -116,12 +116,15 @@ public class UIGameOverWindow : UIWindow {
 	}
 
 	private void ShareFacebook() {
+		SocialController.Instance.FBShareInfo();
 	}
 	
 	private void ShareTwitter() {
+		SocialController.Instance.TweetInfo();
 	}
 	
 	private void ShareGoogle() {
+		SocialController.Instance.GPBlankShare();
 	}
 	
 	private void SetLeaderboardRow(Transform leaderboardRow, LeaderboardElement element) {

@@ -48,7 +48,7 @@ namespace UnityEngine
 
 		static int Index(string name)
 		{
-			for (int i = 0; i < Engine._scenes.Count; i++) if (Engine._scenes[i].Key == name) return i;
+			for (int i = 0; i < Engine._scenes.Count; i++) if (string.Equals(Engine._scenes[i].Key, name, StringComparison.OrdinalIgnoreCase)) return i; // as Unity, whatever the case
 			return -1;
 		}
 		static bool Check(int index, string name)

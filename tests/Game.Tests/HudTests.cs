@@ -76,7 +76,7 @@ public class HudTests {
 		Assert.Equal(1f, Time.timeScale);
 		Assert.True(Music());
 
-		Run("key Escape", "frames 3");
+		Run("frames 70", "key Escape", "frames 3"); // the soldier is out
 		Assert.True(Shown("Pause menu") && Shown("Mission bar") && !Shown("Next level") && Time.timeScale == 0f && !Music());
 		Assert.Equal("Objective: Survive 1 waves!", Text("Pause menu/Mission"));
 		Run("tap Pause menu/Help");
@@ -103,6 +103,8 @@ public class HudTests {
 
 		Run("load Garden", "frames 5"); // played before: no help
 		Assert.True(!Shown("HUDController/Help") && Time.timeScale == 1f);
+		Run("frames 60");
+		Assert.True(Host.Find("Soldier 1/Body").renderer.enabled); // the soldiers of the level left are forgotten
 		Run("key Escape", "tap RestartGame", "frames 80", "tap Loading screen/Play", "frames 5");
 		Assert.True(Application.loadedLevelName == "Garden" && Time.timeScale == 1f && !GameController.Instance.paused);
 		Run("frames 40", "touch 900 500", "frames 90", "touch", "frames 30", "tap Confirmation/OK"); // a shockwave kills the wave: objective complete

@@ -71,6 +71,8 @@ public class NavTests {
 		Run("frames 3");
 		Assert.Equal("navigation", Application.loadedLevelName);
 		Assert.True(root == null && Shown("Windows/MainMenu"));
+		Run("tap Buttons/Back"); // a new scene starts with an empty history
+		Assert.True(Shown("ExitConfirmation(Clone)"));
 	}
 
 	[Fact]
@@ -157,6 +159,10 @@ public class NavTests {
 		Assert.False(Shown("GameOver") || Shown("00LeaderboardRow"));
 		Run(OK);
 		Assert.True(Shown("GameOver"));
+		var logs = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => logs.Add(text));
+		Run("frames 61", "tap GameOver/ShareTwitter", "frames 2"); // signed in first (at most one sign-in every 2 s), then posted
+		Assert.Contains(logs, l => l.Contains("Come and play with me!"));
 	}
 
 	[Fact]

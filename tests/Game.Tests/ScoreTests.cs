@@ -117,9 +117,9 @@ public class ScoreTests {
 		Run("send GameController EndLevel", "frames 10");
 		Assert.False(Shown("Level complete/High score"));
 		Assert.True(Shown("Level complete/Next level"));
-		Run("tap Level complete/Main menu", "frames 30");
+		Run("tap Level complete/Next level", "frames 30");
 		Assert.True(Until("Loading screen/Play/Label"));
 		Run("tap Loading screen/Play", "frames 5");
-		Assert.Equal("menu", Application.loadedLevelName);
+		Assert.Equal("Nexus", Application.loadedLevelName);
 	}
 }

@@ -103,15 +103,20 @@ public class ServiceTests {
 		TestServer.Start();
 		Start(null, "ana");
 		Run("frames 230", "tap Game", "frames 20", "tap Select", "frames 30", "tap Play", "frames 80", "tap Loading screen/Play", "frames 5", "tap Help/OK", "frames 60");
-		Vector3 p = Camera.main.WorldToScreenPoint(Host.Find("Soldier 1/Body").transform.position);
-		Run(FormattableString.Invariant($"click {p.x:0} {p.y:0}"), "frames 6");
+		foreach (var (target, shots) in new[] { ("Soldier 1/Body", 2), ("Soldier 3/Body", 4), ("Barrel 10", 3) }) { // the first wave, in its order
+			for (int i = 0; i < shots; i++) {
+				Vector3 p = Camera.main.WorldToScreenPoint(Host.Find(target).transform.position);
+				Run(FormattableString.Invariant($"click {p.x:0} {p.y:0}"), "frames 6");
+			}
+			Run("frames 30");
+		}
 		for (int i = 0; i < 60 && !Shown("Game over"); i++)
 			Run("frames 30");
 		Assert.True(Shown("Game over"));
 		Run("frames 10");
 		string session = TestServer.Output("telemetry session (\\w+) keeps gameplay event \\d+: player\\.passive\\.death").Groups[1].Value;
 		string kept = "telemetry session " + session + " keeps gameplay event \\d+: ";
-		foreach (string tag in new[] { "player.offensive.shot", "player.passive.damage" })
-			TestServer.Output(kept + tag.Replace(".", "\\.") + " at Reboot\\.wave1");
+		foreach (string tag in new[] { "player.offensive.shot at Reboot.wave1", "game.wave.started at Reboot.wave2", "player.passive.damage at Reboot.wave2" })
+			TestServer.Output(kept + tag.Replace(".", "\\."));
 	}
 }
