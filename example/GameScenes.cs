@@ -21,6 +21,7 @@ public static partial class GameScenes {
 		GameObject o = new GameObject(name);
 		if (parent != null) {
 			o.transform.parent = parent;
+			o.transform.localPosition = Vector3.zero; // where its parent is, as a child made in the editor
 			o.layer = parent.gameObject.layer;
 		}
 		foreach (Type t in comps)
@@ -97,6 +98,7 @@ public static partial class GameScenes {
 		s.gameObject.AddComponent<BoxCollider>().size = new Vector3(40, 40, 1);
 		UIToggle t = s.gameObject.AddComponent<UIToggle>();
 		t.activeSprite = Sprite("Checkmark", s.transform, "checkmark", 32, 32);
+		t.activeSprite.alpha = 0f; // as its value, off, where no Start sets it (a disabled toggle)
 		t.group = group;
 		if (target != null)
 			t.onChange.Add(new EventDelegate(target, fn));
@@ -109,6 +111,8 @@ public static partial class GameScenes {
 		o.layer = ui;
 		o.camera.cullingMask = 1 << ui;
 		o.camera.orthographic = true;
+		o.camera.orthographicSize = 360; // one unit a pixel on a 720-pixel screen
+		o.transform.position = new Vector3(0, 0, -10);
 		o.camera.clearFlags = main ? CameraClearFlags.SolidColor : CameraClearFlags.Depth;
 		o.camera.depth = 1;
 		if (main)

@@ -56,7 +56,7 @@ public static class Host {
 			Engine.SetTouches(f);
 			Engine.Step(Frame);
 			break;
-		case "tap": UICamera.Tap(Need(string.Join(" ", a))); Engine.Step(Frame); break;
+		case "tap": Engine.StartPending(); UICamera.Tap(Need(string.Join(" ", a))); Engine.Step(Frame); break;
 		case "type": Need(a[0]).GetComponent<UIInput>().value = string.Join(" ", a.Skip(1)); break;
 		case "send":
 			if (a.Length > 2)
@@ -65,11 +65,18 @@ public static class Host {
 				Need(a[0]).SendMessage(a[1]);
 			Engine.Step(Frame);
 			break;
+		case "gyro": // the device has a gyroscope, turned to these angles
+			Engine.SupportsGyroscope = true;
+			Engine.Gyro.attitude = Quaternion.Euler(Num(a[0]), Num(a[1]), Num(a[2]));
+			Engine.Gyro.gravity = Quaternion.Inverse(Engine.Gyro.attitude) * new Vector3(0, 0, -1);
+			Engine.Step(Frame);
+			break;
+		case "add": new GameObject(a[0]).AddComponent(a[0]); break; // a developer's script dropped into the scene
 		case "load": Load(a[0]); break;
 		case "screen": Screen(); break;
 		case "prefs": Prefs(); break;
 		case "quit": Application.Quit(); Ended = true; break;
-		default: Console.WriteLine("commands: frames N | key NAME | click X Y | wheel D | touch [X Y [X Y]] | tap PATH | type PATH TEXT | send PATH MESSAGE [ARG] | load SCENE | screen | prefs | quit"); break;
+		default: Console.WriteLine("commands: frames N | key NAME | click X Y | wheel D | touch [X Y [X Y]] | tap PATH | type PATH TEXT | send PATH MESSAGE [ARG] | gyro X Y Z | add SCRIPT | load SCENE | screen | prefs | quit"); break;
 		}
 	}
 
@@ -121,7 +128,7 @@ public static class Host {
 		return o;
 	}
 
-	// A text dump of what would be drawn: cameras, enabled renderers and visible NGUI widgets.
+	// A text dump of what would be drawn: cameras, enabled renderers, visible NGUI widgets and the last frame's OnGUI text.
 	public static void Screen() {
 		foreach (GameObject o in Engine.AllObjects().ToList()) {
 			if (!o.activeInHierarchy)
@@ -130,12 +137,12 @@ public static class Host {
 			Camera c = o.camera;
 			if (c != null && c.enabled) {
 				MotionBlur blur = o.GetComponent<MotionBlur>();
-				Console.WriteLine(p + ": camera at " + o.transform.position + " angles " + o.transform.eulerAngles + " fov " + F(c.fieldOfView) + (blur != null && blur.enabled ? " blur " + F(blur.blurAmount) : ""));
+				Console.WriteLine(p + ": camera at " + o.transform.position + " angles " + o.transform.eulerAngles + " fov " + F(c.fieldOfView) + (blur != null && blur.enabled ? " blur " + F(blur.blurAmount) : "") + (c.depthTextureMode != DepthTextureMode.None ? " depth texture " + c.depthTextureMode : ""));
 			}
 			Renderer r = o.renderer;
 			if (r != null && r.enabled) {
 				Texture2D t = r.sharedMaterial != null ? r.sharedMaterial.mainTexture as Texture2D : null;
-				Console.WriteLine(p + ": " + r.GetType().Name + " at " + o.transform.position + (o.transform.rotation != Quaternion.identity ? " angles " + o.transform.eulerAngles : "") + (t != null ? " texture " + t.width + "x" + t.height + " " + t.GetPixel(0, 0) : "") + Pixel(o.transform.position));
+				Console.WriteLine(p + ": " + r.GetType().Name + " at " + o.transform.position + (o.transform.rotation != Quaternion.identity ? " angles " + o.transform.eulerAngles : "") + (t != null ? " texture " + t.width + "x" + t.height + " " + t.GetPixel(0, 0) : "") + Pixel(Camera.main, o.transform.position));
 			}
 			foreach (UIWidget w in o.GetComponents<UIWidget>()) {
 				if (!w.isVisible)
@@ -143,14 +150,21 @@ public static class Host {
 				UILabel l = w as UILabel;
 				UISprite s = w as UISprite;
 				UITexture x = w as UITexture;
-				Console.WriteLine(p + ": " + (l != null ? "label \"" + l.text + "\"" : s != null ? "sprite " + s.spriteName : x != null ? "texture " + (x.mainTexture != null ? x.mainTexture.name : "none") : "widget"));
+				Color k = w.color;
+				Vector3[] corners = w.worldCorners;
+				Console.WriteLine(p + ": " + (l != null ? "label \"" + l.text + "\"" : s != null ? "sprite " + s.spriteName : x != null ? "texture " + (x.mainTexture != null ? x.mainTexture.name : "none") : "widget")
+					+ (x != null && x.material != null && x.material.HasProperty("_estado") ? " " + (LevelAssetDescription.LevelStatus)(int)(x.material.GetFloat("_estado") - 1) : "") // the level status shader
+					+ (new Color(k.r, k.g, k.b) != Color.white ? " colour " + k : "") + (s != null && s.type == UISprite.Type.Filled && s.fillAmount < 1 ? " fill " + F(s.fillAmount) : "")
+					+ (w.finalAlpha < 1 ? " alpha " + F(w.finalAlpha) : "") + Pixel(NGUITools.FindCameraForLayer(o.layer), (corners[0] + corners[2]) * 0.5f));
 			}
 		}
+		foreach (var d in GUI.drawn)
+			Console.WriteLine(PathOf(d.Key.gameObject) + ": gui \"" + d.Value.Replace("\n", "\\n") + "\"");
 	}
 
-	// Where a `click` or `touch` reaches it, when the main camera sees it.
-	static string Pixel(Vector3 at) {
-		Vector3 s = Camera.main != null ? Camera.main.WorldToScreenPoint(at) : Vector3.zero;
+	// Where a `click` or `touch` reaches it, when that camera sees it.
+	static string Pixel(Camera cam, Vector3 at) {
+		Vector3 s = cam != null ? cam.WorldToScreenPoint(at) : Vector3.zero;
 		return s.z > 0 && s.x >= 0 && s.y >= 0 && s.x < Engine.ScreenWidth && s.y < Engine.ScreenHeight ? " pixel " + F(Mathf.Round(s.x)) + " " + F(Mathf.Round(s.y)) : "";
 	}
 

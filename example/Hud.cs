@@ -10,8 +10,6 @@ public static partial class GameScenes {
 		Transform r = root.transform;
 		h.shotButton.transform.localPosition = new Vector3(560, -120, 0);
 		h.swButton.transform.localPosition = new Vector3(560, 0, 0);
-		h.avatarSprite.transform.localPosition = Vector3.zero; // on their areas (a new child keeps its world position)
-		h.ammoTable.transform.localPosition = Vector3.zero;
 		Listen(h.shotButton, HUDEvent.EventType.SHOT, 80, 80);
 		Listen(h.swButton, HUDEvent.EventType.SHOCKWAVE, 80, 80);
 		Listen(h.avatarSprite.gameObject, HUDEvent.EventType.SHIELD, 64, 64);

@@ -141,7 +141,9 @@ public static partial class GameScenes {
 		SwitchWeaponButton sw = Obj("Switch weapon", hud).AddComponent<SwitchWeaponButton>();
 		sw.transform.localPosition = new Vector3(500, -200, 0);
 		sw.weapon = Sprite("Weapon", sw.transform, "weapon", 80, 40).gameObject.AddComponent<SpriteChanger>();
-		sw.weapon.gameObject.AddComponent<ColorSpriteActivationSwitch>();
+		ColorSpriteActivationSwitch colours = sw.weapon.gameObject.AddComponent<ColorSpriteActivationSwitch>();
+		colours.activeColor = Color.white;
+		colours.inactiveColor = Color.gray;
 		sw.glow = Sprite("Glow", sw.transform, "weapon_glow", 80, 40).gameObject.AddComponent<SpriteChanger>();
 		h.switchWeaponButton = sw.gameObject;
 		h.warningPrefab = Indicator("Warning", typeof(WarningIndicator), 0f);

@@ -97,9 +97,7 @@ public static partial class GameScenes {
 		// What the splash's SceneController sets (the WWW stand-in sends it to SERVER_URL).
 		PlayerPrefs.SetString("accountsURL", "http://stats-prod.example/rpc");
 		PlayerPrefs.SetString("statsURL", "http://stats-prod.example/rpc");
-		GameObject cam = UICam("UICamera", mainCamera);
-		cam.camera.orthographicSize = 360; // one unit a pixel on a 720-pixel screen
-		cam.transform.position = new Vector3(0, 0, -10);
+		UICam("UICamera", mainCamera);
 		GUIController gui = Obj("GUIController", null).AddComponent<GUIController>();
 		gui.messageBoxPrefab = navBox;
 		gui.loadingPrefab = Controllers().GetPrefabByName("GUIController").GetComponent<GUIController>().loadingPrefab;

@@ -21,6 +21,8 @@ public static class ToolScenes {
 	static Transform UICam() {
 		GameObject cam = Obj("UICamera", null, typeof(Camera), typeof(UICamera));
 		cam.camera.orthographic = true;
+		cam.camera.orthographicSize = 360; // one unit a pixel on a 720-pixel screen
+		cam.transform.position = new Vector3(0, 0, -10);
 		return Obj("UI Root", null, typeof(UIRoot), typeof(UIPanel)).transform;
 	}
 

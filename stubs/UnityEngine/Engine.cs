@@ -82,17 +82,16 @@ namespace UnityEngine
 			if (_web.Count > 0) { try { Task.WaitAll(_web.ToArray(), 15000); } catch (Exception) { } _web.RemoveAll(t => t.IsCompleted); }
 			Time.Advance(dt);
 			Input.BeginFrame();
-			for (int i = 0; i < _behaviours.Count; i++)
-			{
-				MonoBehaviour mb = _behaviours[i];
-				if (mb._live && !mb._started && !mb._destroyed) { mb._started = true; CallMessage(mb, "Start"); }
-			}
+			StartPending();
 			MonoBehaviour[] all = _behaviours.ToArray();
 			Each(all, "FixedUpdate");
 			Each(all, "Update");
 			RunInvokes();
 			RunCoroutines();
 			Each(all, "LateUpdate");
+			GUI.drawn.Clear();
+			foreach (MonoBehaviour mb in all) if (mb._live && mb._started && !mb._destroyed) { GUI._drawer = mb; CallMessage(mb, "OnGUI"); }
+			GUI._drawer = null;
 			_inEndOfFrame = true; RunCoroutines(); _inEndOfFrame = false;
 			foreach (var d in _destroys.ToArray()) if (Time.time >= d.Value) { _destroys.Remove(d); DestroyNow(d.Key); }
 			if (_pendingLoad >= 0) { int l = _pendingLoad; _pendingLoad = -1; Load(l, _pendingAdditive); }
@@ -105,6 +104,15 @@ namespace UnityEngine
 			_objects.RemoveAll(g => g._destroyed); _behaviours.RemoveAll(b => b._destroyed);
 			_coroutines.RemoveAll(c => c._done); _invokes.RemoveAll(v => v.dead);
 			Input.EndFrame();
+		}
+		// Start for the live behaviours that have not had it, as before the next frame's Update (the host's taps come then).
+		public static void StartPending()
+		{
+			for (int i = 0; i < _behaviours.Count; i++)
+			{
+				MonoBehaviour mb = _behaviours[i];
+				if (mb._live && !mb._started && !mb._destroyed) { mb._started = true; CallMessage(mb, "Start"); }
+			}
 		}
 		static void Each(MonoBehaviour[] all, string msg)
 		{

@@ -1,6 +1,7 @@
 // Stand-in for UnityEngine's immediate-mode GUI (GUI, GUILayout, GUISkin, GUIStyle, GUIContent, GUIText, GUITexture) and Font:
-// nothing is drawn and buttons are never pressed.
+// nothing is drawn and buttons are never pressed; the text of labels and boxes drawn in OnGUI is recorded for the host.
 using System;
+using System.Collections.Generic;
 
 namespace UnityEngine
 {
@@ -72,12 +73,16 @@ namespace UnityEngine
 		public static int depth;
 		public static string tooltip = "";
 		public static Matrix4x4 matrix = Matrix4x4.identity;
-		public static void Label(Rect r, string text, GUIStyle style = null) { }
+		// The text drawn in the last frame's OnGUI calls, with the behaviour that drew it.
+		public static readonly List<KeyValuePair<MonoBehaviour, string>> drawn = new List<KeyValuePair<MonoBehaviour, string>>();
+		internal static MonoBehaviour _drawer;
+		internal static void Draw(string text) { if ((object)_drawer != null && !string.IsNullOrEmpty(text)) drawn.Add(new KeyValuePair<MonoBehaviour, string>(_drawer, text)); }
+		public static void Label(Rect r, string text, GUIStyle style = null) { Draw(text); }
 		public static void Label(Rect r, Texture image, GUIStyle style = null) { }
-		public static void Label(Rect r, GUIContent c, GUIStyle style = null) { }
-		public static void Box(Rect r, string text, GUIStyle style = null) { }
+		public static void Label(Rect r, GUIContent c, GUIStyle style = null) { Draw(c != null ? c.text : null); }
+		public static void Box(Rect r, string text, GUIStyle style = null) { Draw(text); }
 		public static void Box(Rect r, Texture image, GUIStyle style = null) { }
-		public static void Box(Rect r, GUIContent c, GUIStyle style = null) { }
+		public static void Box(Rect r, GUIContent c, GUIStyle style = null) { Draw(c != null ? c.text : null); }
 		public static bool Button(Rect r, string text, GUIStyle style = null) { return false; }
 		public static bool Button(Rect r, Texture image, GUIStyle style = null) { return false; }
 		public static bool Button(Rect r, GUIContent c, GUIStyle style = null) { return false; }
@@ -87,10 +92,10 @@ namespace UnityEngine
 
 	public static class GUILayout
 	{
-		public static void Label(string text, params GUILayoutOption[] o) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) { }
+		public static void Label(string text, params GUILayoutOption[] o) { GUI.Draw(text); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] o) { GUI.Draw(text); }
 		public static void Label(Texture image, params GUILayoutOption[] o) { }
-		public static void Box(string text, params GUILayoutOption[] o) { }
+		public static void Box(string text, params GUILayoutOption[] o) { GUI.Draw(text); }
 		public static bool Button(string text, params GUILayoutOption[] o) { return false; }
 		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] o) { return false; }
 		public static void BeginArea(Rect r) { }

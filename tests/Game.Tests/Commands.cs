@@ -7,6 +7,12 @@ public static class Commands {
 			Host.Run(c);
 	}
 
+	// "click X Y" on the pixel where the camera that draws its layer sees the object.
+	public static void Click(GameObject o) {
+		Vector3 p = NGUITools.FindCameraForLayer(o.layer).WorldToScreenPoint(o.transform.position);
+		Run(System.FormattableString.Invariant($"click {p.x:0} {p.y:0}"));
+	}
+
 	public static bool Shown(string path) { GameObject o = Host.Find(path); return o != null && o.activeInHierarchy; }
 	public static string Text(string path) { return Host.Find(path).GetComponent<UILabel>().text; }
 }

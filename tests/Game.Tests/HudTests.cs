@@ -13,8 +13,8 @@ public class HudTests {
 	[Fact]
 	public void PlayerControlsAndHud() {
 		Engine.Reset();
-		Engine.SupportsGyroscope = true;
 		Host.Start(null);
+		Run("gyro 0 0 0"); // a device with a gyroscope, lying flat
 		Run("frames 200", "tap First login advice/No", "frames 20", "load Garden", "frames 5", "tap Help/OK", "frames 70");
 		PlayerController p = PlayerController.Instance;
 		Transform cam = Camera.main.transform;
@@ -26,6 +26,7 @@ public class HudTests {
 		Press("1140 160"); // the switch weapon button
 		Assert.Equal("Standard", p.GetCurrentWeapon().name);
 		Assert.Equal("weapon_barracuda_glow", Host.Find("Switch weapon/Glow").GetComponent<UISprite>().spriteName);
+		Assert.True(Host.Find("Switch weapon/Weapon").GetComponent<UISprite>().isVisible); // the other weapon's icon
 		Press("900 500", 5);
 		Press("900 500", 5); // a tap shoots, one shot each cadence (0.2 s)
 		Assert.Equal(10, Ammo());
@@ -46,12 +47,10 @@ public class HudTests {
 		Assert.InRange(p.GetShieldEnergy(), 78f, 81f);
 
 		// Gyroscope mode, set in the pause menu's setup: the device turns the camera, the crosshair and HUD buttons shoot.
-		Engine.Gyro.attitude = Quaternion.Euler(90, 0, 0); // held upright
-		Run("touch 1240 680", "touch", "tap Setup", "tap Setup/Gyroscope", "tap Setup/Save", "tap ResumeGame", "frames 30");
+		Run("gyro 90 0 0", "touch 1240 680", "touch", "tap Setup", "tap Setup/Gyroscope", "tap Setup/Save", "tap ResumeGame", "frames 30"); // held upright
 		Assert.True(Host.Find("HUD/Crosshair").activeInHierarchy && Host.Find("HUD/Shoot").activeInHierarchy);
 		yaw = cam.eulerAngles.y;
-		Engine.Gyro.attitude = Quaternion.Euler(0, 0, 30) * Engine.Gyro.attitude; // turned 30 degrees to the right
-		Run("frames 30", "touch 900 500", "touch 1000 500", "touch", "frames 3"); // touches no longer look or shoot
+		Run("gyro 60 90 90", "frames 30", "touch 900 500", "touch 1000 500", "touch", "frames 3"); // turned 30 degrees to the right; touches no longer look or shoot
 		Assert.Equal(-30f, Mathf.DeltaAngle(yaw, cam.eulerAngles.y), 1);
 		Assert.Equal("RGBA(0.996, 0.773, 0.000, 1.000)", Host.Find("HUD/Crosshair").GetComponent<UISprite>().color.ToString()); // no enemy under it
 		Assert.Equal(12, Ammo());
@@ -90,6 +89,7 @@ public class HudTests {
 		Assert.Equal(1, PlayerPrefs.GetInt("audio"));
 		Run("tap Pause menu/Setup", "frames 10");
 		Assert.True(Host.Find("Setup/Audio").GetComponent<UIToggle>().value); // Cancel restored it
+		Assert.False(Host.Find("Setup/Gyroscope/Checkmark").GetComponent<UISprite>().isVisible); // no gyroscope: off
 		Run("key Escape", "frames 10"); // Escape closes the setup, back to the pause menu
 		Assert.True(Shown("Pause menu") && !Shown("HUDController/Setup"));
 		Run("tap ResumeGame", "frames 3");

@@ -13,7 +13,6 @@ using static Commands;
 // G7-G8: level selection, the loading screen, playing REBOOT's waves to its end; the rules they rest on.
 public class LevelTests {
 	static string At(Transform t) { Vector3 p = Camera.main.WorldToScreenPoint(t.position); return FormattableString.Invariant($"{p.x:0} {p.y:0}"); }
-	static void Tap(GameObject o) { UICamera.Tap(o); Run("frames 1"); } // "tap PATH" for one of same-named siblings
 	static void Until(Func<bool> done) { for (int i = 0; i < 900 && !done(); i++) Run("frames 1"); Assert.True(done()); }
 
 	static void Start(string prefs) {
@@ -50,14 +49,14 @@ public class LevelTests {
 			Assert.Equal(new[] { 2f, 3f, 3f }, new[] { state(0), state(1), state(14) });
 			Assert.Single(thumbs, t => t.thumbnail.material.GetFloat("_estado") != 3f);
 
-			Tap(thumbs[1].gameObject);
+			Click(thumbs[1].gameObject); // one of 15 same-named thumbnails: by its pixel
 			Assert.Equal(new[] { "NEXUS", "Objective: Kill the boss!", "nexus_thumbnail" },
 				new[] { Host.Find("Scene information/Level name").GetComponent<UILabel>().text, Host.Find("Scene information/Mission").GetComponent<UILabel>().text,
 					Host.Find("Scene information/Thumbnail").GetComponent<UITexture>().mainTexture.name });
 			Run("tap Play", "frames 1");
 			Assert.Equal("menu", Application.loadedLevelName); // locked
 
-			Tap(thumbs[0].gameObject);
+			Click(thumbs[0].gameObject);
 			Assert.Equal("Objective: Survive 2 waves!", Host.Find("Scene information/Mission").GetComponent<UILabel>().text);
 			Application.RegisterLogCallback((text, stack, type) => log.Add(text));
 			Run("tap Play", "frames 3");

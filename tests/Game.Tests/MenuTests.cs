@@ -67,8 +67,7 @@ public class MenuTests {
 	[Fact]
 	public void G4_SetupAppliesAndSavesAudioGyroscopeSensitivityAndLanguage() {
 		Menu();
-		Engine.SupportsGyroscope = true;
-		Run("tap Setup", "frames 30", "tap Setup window/Audio", "tap Setup window/Gyroscope", "tap Setup window/Sensitivity");
+		Run("gyro 90 0 0", "tap Setup", "frames 30", "tap Setup window/Audio", "tap Setup window/Gyroscope", "tap Setup window/Sensitivity");
 		Assert.Equal(0f, GameObject.Find("frontend").audio.volume);
 		Assert.True(Engine.Gyro.enabled && InputController.Instance.GetGyroscope());
 		Assert.Equal(new object[] { 0, 1, 5f }, new[] { PlayerPrefs.GetInt("audio"), PlayerPrefs.GetInt("gyroscope"), (object)PlayerPrefs.GetFloat("sensitivity") });

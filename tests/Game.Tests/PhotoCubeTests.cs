@@ -47,10 +47,14 @@ public class PhotoCubeTests {
 	[Fact]
 	public void P2_WheelAndTwoFingersZoomAndTurn() {
 		Camera cam = Camera.main;
+		StrVMouseLock look = cam.GetComponent<StrVMouseLock>();
+		look.showGUI = true; // its field-of-view readout
+		look.skin = ScriptableObject.CreateInstance<GUISkin>();
 		Run("touch 400 300", "wheel 0.5");
 		Assert.Equal(60f - 0.5f / 30 * 512, cam.fieldOfView, 2);
 		Run("wheel -5");
 		Assert.Equal(70f, cam.fieldOfView, 2);
+		Assert.Equal(new[] { "vFOV = 0", "hFOV = 0", "FOV = 70", "Aspect ratio = 1.7777778" }, GUI.drawn.Select(d => d.Value));
 
 		Run("touch 300 300 500 300", "touch 250 300 550 300");
 		Assert.InRange(cam.fieldOfView, 10f, 44f);

@@ -33,8 +33,8 @@ public class ToolTests {
 		Host.Start("test-log");
 		Run("send DebugController Nope");
 		Debug.LogWarning("careful");
-		string[] lines = (string[])typeof(DebugController).GetField("lines", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(Host.Find("DebugController").GetComponent<DebugController>());
-		Assert.Equal(new[] { "Error: SendMessage Nope has no receiver!\n\n\n", "Warning: careful\n\n\n" }, lines.Where(l => l != null && !l.StartsWith("Log:")));
+		Run("frames 1"); // DebugController's OnGUI draws its lines
+		Assert.Equal(new[] { "Error: SendMessage Nope has no receiver!\n\n\n", "Warning: careful\n\n\n" }, GUI.drawn.Select(d => d.Value).Where(l => !l.StartsWith("Log:")));
 		UILabel[] rows = Host.Find("Contents/Messages").GetComponentsInChildren<UILabel>();
 		Assert.Equal(new[] { "SendMessage Nope has no receiver!\n\n\n", "careful\n\n\n" }, rows.Select(r => r.text));
 		Assert.Equal(new[] { Color.red, Color.yellow }, rows.Select(r => r.color));
@@ -90,7 +90,9 @@ public class ToolTests {
 		Assert.Equal(2, Count("Log Level " + tools + " loaded."));
 		Assert.Equal(2, Count("Log Scanned 2 game objects and 5 components. Found 0 missing scripts."));
 		Engine.Gyro.gravity = new Vector3(0, 0, -1);
+		Engine.Gyro.userAcceleration = new Vector3(0, 0.5f, 0);
 		Run("load test-gyroscope");
+		Assert.Equal(new[] { "TestGyroscope: User acceleration: (0.0, 0.5, 0.0)" }, GUI.drawn.Select(d => d.Key.name + ": " + d.Value));
 		Assert.Equal(1, Count("Log Level " + Application.loadedLevel + " loaded."));
 		Assert.Equal(1, Count("Log Scanned 3 game objects and 5 components."));
 		Assert.True(Host.Find("Arrow").transform.forward == Vector3.forward);
@@ -111,13 +113,13 @@ public class ToolTests {
 		Until(() => (spawned = UnityEngine.Object.FindObjectsOfType<SoldierBehavior>().FirstOrDefault(x => x.damage > 0)) != null);
 		GameObject soldier = spawned.gameObject;
 		float health = player.GetHealth(), energy = player.GetShieldEnergy();
-		GameObject keeper = new GameObject("Test prefab", typeof(TestPrefabScript));
+		Run("add TestPrefabScript");
 		player.SendMessage("ApplyDamage", soldier);
 		Assert.True(player.GetHealth() < health);
 		Run("frames 1");
 		Assert.Equal(health, player.GetHealth());
 
-		UnityEngine.Object.Destroy(keeper);
+		UnityEngine.Object.Destroy(Host.Find("TestPrefabScript"));
 		int ammo = player.GetCurrentWeapon().GetCurrentAmmo();
 		Run("touch 400 300", "touch");
 		Assert.Equal(--ammo, player.GetCurrentWeapon().GetCurrentAmmo());
@@ -139,7 +141,7 @@ public class ToolTests {
 
 	// Taps the level's thumbnail in the scene selection, then Play.
 	static void Pick(string level) {
-		UICamera.Tap(Engine.AllObjects().First(o => o.name == "Level thumbnail(Clone)" && o.activeInHierarchy
+		Click(Engine.AllObjects().First(o => o.name == "Level thumbnail(Clone)" && o.activeInHierarchy
 			&& o.transform.Find("Thumbnail").GetComponent<UITexture>().mainTexture.name == level + "_thumbnail"));
 		Run("frames 5", "tap Play", "frames 5");
 	}
