@@ -20,8 +20,8 @@ public class BossTests {
 		for (int i = 0; i < times; i++) {
 			if (Player.GetCurrentWeapon().GetCurrentAmmo() < 2)
 				Run("send HUDController OnReload");
-			Vector3 p = Camera.main.WorldToScreenPoint(Host.Find(path).transform.position);
-			Run(FormattableString.Invariant($"click {p.x} {p.y}"), "frames 6");
+			Click(Host.Find(path), Camera.main);
+			Run("frames 6");
 		}
 	}
 

@@ -7,9 +7,9 @@ public static class Commands {
 			Host.Run(c);
 	}
 
-	// "click X Y" on the pixel where the camera that draws its layer sees the object.
-	public static void Click(GameObject o) {
-		Vector3 p = NGUITools.FindCameraForLayer(o.layer).WorldToScreenPoint(o.transform.position);
+	// "click X Y" on the pixel where the camera (by default the one that draws its layer) sees the object.
+	public static void Click(GameObject o, Camera cam = null) {
+		Vector3 p = (cam ?? NGUITools.FindCameraForLayer(o.layer)).WorldToScreenPoint(o.transform.position);
 		Run(System.FormattableString.Invariant($"click {p.x:0} {p.y:0}"));
 	}
 

@@ -12,7 +12,6 @@ using static Commands;
 
 // G7-G8: level selection, the loading screen, playing REBOOT's waves to its end; the rules they rest on.
 public class LevelTests {
-	static string At(Transform t) { Vector3 p = Camera.main.WorldToScreenPoint(t.position); return FormattableString.Invariant($"{p.x:0} {p.y:0}"); }
 	static void Until(Func<bool> done) { for (int i = 0; i < 900 && !done(); i++) Run("frames 1"); Assert.True(done()); }
 
 	static void Start(string prefs) {
@@ -30,8 +29,10 @@ public class LevelTests {
 	}
 
 	static void Shoot(Component target, int times = 1) {
-		for (int i = 0; i < times; i++)
-			Run("click " + At(target.transform.Find("Body") ?? target.transform), "frames 6");
+		for (int i = 0; i < times; i++) {
+			Click((target.transform.Find("Body") ?? target.transform).gameObject, Camera.main);
+			Run("frames 6");
+		}
 	}
 
 	static void PlayReboot() { Run("load Reboot", "tap Help/OK", "frames 1"); }

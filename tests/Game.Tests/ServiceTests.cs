@@ -105,8 +105,8 @@ public class ServiceTests {
 		Run("frames 230", "tap Game", "frames 20", "tap Select", "frames 30", "tap Play", "frames 80", "tap Loading screen/Play", "frames 5", "tap Help/OK", "frames 60");
 		foreach (var (target, shots) in new[] { ("Soldier 1/Body", 2), ("Soldier 3/Body", 4), ("Barrel 10", 3) }) { // the first wave, in its order
 			for (int i = 0; i < shots; i++) {
-				Vector3 p = Camera.main.WorldToScreenPoint(Host.Find(target).transform.position);
-				Run(FormattableString.Invariant($"click {p.x:0} {p.y:0}"), "frames 6");
+				Click(Host.Find(target), Camera.main);
+				Run("frames 6");
 			}
 			Run("frames 30");
 		}
