@@ -6,7 +6,7 @@ using static GameScenes;
 public static class ToolScenes {
 	public static void Register() {
 		Engine.RegisterScene("test-log", Log);
-		Engine.RegisterScene("test-gyroscope", () => { Obj("Arrow", null); Obj("TestGyroscope", null, typeof(TestGyroscope)); });
+		Engine.RegisterScene("test-gyroscope", () => { Obj("Arrow", null, typeof(MeshRenderer)); Obj("TestGyroscope", null, typeof(TestGyroscope)); });
 		Engine.RegisterScene("test-leaderboards", Leaderboards);
 		Engine.RegisterScene("test-leaderboards2", () => { UICam(); Obj("TestLeaderboards2", null, typeof(TestLeaderboards2)); });
 		Engine.RegisterScene("test-telemetry", () => Obj("TestTelemetricStats", null, typeof(TestTelemetricStats)));

@@ -94,7 +94,7 @@ public class ToolTests {
 		Run("load test-gyroscope");
 		Assert.Equal(new[] { "TestGyroscope: User acceleration: (0.0, 0.5, 0.0)" }, GUI.drawn.Select(d => d.Key.name + ": " + d.Value));
 		Assert.Equal(1, Count("Log Level " + Application.loadedLevel + " loaded."));
-		Assert.Equal(1, Count("Log Scanned 3 game objects and 5 components."));
+		Assert.Equal(1, Count("Log Scanned 3 game objects and 6 components."));
 		Assert.True(Host.Find("Arrow").transform.forward == Vector3.forward);
 	}
 
