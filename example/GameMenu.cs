@@ -96,10 +96,7 @@ public static partial class GameScenes {
 	}
 
 	static GameObject MenuPrefab() {
-		GameObject root = Prefab("UI Root");
-		root.layer = ui;
-		root.AddComponent<UIRoot>();
-		root.AddComponent<UIPanel>();
+		GameObject root = UIRootPrefab();
 		mc = root.AddComponent<MenuController>();
 		Transform r = root.transform;
 		const int bottom = 1, left = 2, right = 3; // PositionAppear.AppearDirection

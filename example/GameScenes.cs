@@ -44,6 +44,13 @@ public static partial class GameScenes {
 		return o;
 	}
 
+	// The root of a UI prefab: on the UI layer, with its UIRoot and panel.
+	static GameObject UIRootPrefab() {
+		GameObject root = Prefab("UI Root", typeof(UIRoot), typeof(UIPanel));
+		root.layer = ui;
+		return root;
+	}
+
 	static UISprite Sprite(string name, Transform parent, string sprite, int w = 160, int h = 40) {
 		UISprite s = Obj(name, parent).AddComponent<UISprite>();
 		s.spriteName = sprite.Replace(' ', '_');

@@ -225,10 +225,7 @@ public static partial class GameScenes {
 	// The "UI Root" NavigationController adds: the window and button parents (starting on the main menu), the leaderboard,
 	// the contextual menu and its right panel of CloudStore buttons.
 	static GameObject NavRoot() {
-		GameObject root = Prefab("UI Root");
-		root.layer = ui;
-		root.AddComponent<UIRoot>();
-		root.AddComponent<UIPanel>();
+		GameObject root = UIRootPrefab();
 		NavMenuBar(NavWindow(Obj("Windows", root.transform), "MainMenu", "MAIN MENU"));
 		Transform buttons = Obj("Buttons", root.transform).transform;
 		GameObject back = Button("Back", buttons, null, null, "Back");
