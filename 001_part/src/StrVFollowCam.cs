@@ -187,14 +187,13 @@ public partial class StrVFollowCam : MonoBehaviour {
 			
 			float myAmount;
 			
-			// Yaw runs from 0 up to the angle gap when the target angle is larger, else from the
-			// gap down to 0: from 30 to 120 at halfway gives 45, and from 120 to 30 also gives 45,
-			// ending at 0.
+			// Yaw runs from the current angle up to the target angle when that is larger, else down
+			// to it: from 30 to 120 at halfway gives 75, and from 120 to 30 also gives 75, ending at 30.
 			if(nextCamAngle > curCamAngle){
-				myAmount = Mathf.Abs(nextCamAngle - curCamAngle) * interpValue;
+				myAmount = curCamAngle + Mathf.Abs(nextCamAngle - curCamAngle) * interpValue;
 			}
 			else{
-				myAmount = Mathf.Abs(nextCamAngle - curCamAngle) * (1-interpValue);
+				myAmount = curCamAngle - Mathf.Abs(nextCamAngle - curCamAngle) * interpValue;
 			}
 			
 			
@@ -213,7 +212,7 @@ public partial class StrVFollowCam : MonoBehaviour {
 	}
 		
 	public virtual Direction GetDesiredDirection(){
-		Ray mouseRay = Camera.main.ViewportPointToRay(new Vector3(Input.mousePosition.x, Input.mousePosition.y, 0));
+		Ray mouseRay = Camera.main.ScreenPointToRay(Input.mousePosition);
 		Vector3 direction = mouseRay.direction;
 		
 		float[] angles = new float[4];

@@ -65,6 +65,8 @@ public partial class TextureCopy : MonoBehaviour {
 				}
 			}
 			else if(teteraActiva){
+				Destroy(teteraActiva.renderer.material);
+				Destroy(newTexture);
 				Destroy(teteraActiva);
 			}
 		}

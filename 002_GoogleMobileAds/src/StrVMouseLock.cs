@@ -73,7 +73,7 @@ public class StrVMouseLock : MonoBehaviour
         float d = Input.GetAxis("Mouse ScrollWheel") * Time.deltaTime;
         if (d != 0.0) {
             camera.fieldOfView -= d * 512.0f;
-            camera.fieldOfView = Mathf.Clamp(camera.fieldOfView, 30, 70);
+            camera.fieldOfView = Mathf.Clamp(camera.fieldOfView, minimumFov, maximumFov);
         }
 
         if (inputCheck.input[0].isPressed)
@@ -98,10 +98,10 @@ public class StrVMouseLock : MonoBehaviour
                 else
                 {
                     // Read the mouse input axis
-                    rotationY += Input.GetAxis("Mouse Y") * sensitivityY;
+                    rotationY -= Input.GetAxis("Mouse Y") * sensitivityY;
                     rotationY = Mathf.Clamp(rotationY, minimumY, maximumY);
 
-                    transform.localEulerAngles = new Vector3(-rotationY, transform.localEulerAngles.y, 0);
+                    transform.localEulerAngles = new Vector3(rotationY, transform.localEulerAngles.y, 0);
                 }
             }
             else if (inputCheck.touchCount == 2)
@@ -276,7 +276,7 @@ public class StrVMouseLock : MonoBehaviour
 
 	void OnGUI()
     {
-        if (showGUI)
+        if (showGUI && skin != null)
         {
             GUI.Label(new Rect(50, 0, 150, 20), "vFOV = " + vFOV, skin.label);
             GUI.Label(new Rect(50, 30, 150, 20), "hFOV = " + hFOV, skin.label);

@@ -21,9 +21,12 @@ public class PhotoCubeTests {
 		Transform rig = Get("Rig").transform, cam = Get("Rig/Main Camera").transform;
 		MotionBlur blur = cam.GetComponent<MotionBlur>();
 		Renderer first = Get("Cube0/Faces").renderer, second = Get("Cube1/Faces").renderer;
+		StrVFollowCam follow = rig.GetComponent<StrVFollowCam>();
+		Engine.MousePosition = new Vector3(Screen.width / 2, Screen.height / 2, 0); // the mouse at the screen's centre
 		Run("key S", "frames 5");
 		Assert.Equal(0f, rig.position.z);
 		Assert.False(second.enabled);
+		Assert.Equal(Direction.posX, follow.GetDesiredDirection());
 
 		Run("key W", "frames 16");
 		Assert.InRange(rig.position.z, 0.3f, 0.8f);
@@ -34,6 +37,7 @@ public class PhotoCubeTests {
 		Run("frames 18");
 		Assert.Equal(10f, rig.position.z, 3);
 		Assert.InRange(cam.localEulerAngles.y, 85f, 90f);
+		Assert.Equal(Direction.posZ, follow.GetDesiredDirection());
 		Assert.False(blur.enabled);
 		Assert.False(first.enabled);
 		Assert.True(second.enabled);
@@ -42,6 +46,11 @@ public class PhotoCubeTests {
 		Assert.Equal(0f, rig.position.z, 3);
 		Assert.True(first.enabled);
 		Assert.False(second.enabled);
+
+		Run("key W", "frames 40", "key W", "frames 2");
+		Assert.InRange(cam.localEulerAngles.y, 89f, 100f); // from the second cube's 90 on, towards the third's 180
+		Run("frames 40");
+		Assert.InRange(cam.localEulerAngles.y, 175f, 180f);
 	}
 
 	[Fact]
@@ -51,10 +60,10 @@ public class PhotoCubeTests {
 		look.showGUI = true; // its field-of-view readout
 		look.skin = ScriptableObject.CreateInstance<GUISkin>();
 		Run("touch 400 300", "wheel 0.5");
-		Assert.Equal(60f - 0.5f / 30 * 512, cam.fieldOfView, 2);
+		Assert.Equal(45f, cam.fieldOfView, 2); // 60 - 0.5 / 30 * 512, held to maximumFov
 		Run("wheel -5");
-		Assert.Equal(70f, cam.fieldOfView, 2);
-		Assert.Equal(new[] { "vFOV = 0", "hFOV = 0", "FOV = 70", "Aspect ratio = 1.7777778" }, GUI.drawn.Select(d => d.Value));
+		Assert.Equal(45f, cam.fieldOfView, 2);
+		Assert.Equal(new[] { "vFOV = 0", "hFOV = 0", "FOV = 45", "Aspect ratio = 1.7777778" }, GUI.drawn.Select(d => d.Value));
 
 		Run("touch 300 300 500 300", "touch 250 300 550 300");
 		Assert.InRange(cam.fieldOfView, 10f, 44f);
