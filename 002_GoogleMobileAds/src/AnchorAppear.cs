@@ -35,6 +35,10 @@ public class AnchorAppear : AbstractAppear {
 	public override void SmoothEnable(){
 		base.SmoothEnable ();
 		if (gameObject.activeInHierarchy) {
+			// Still hiding: turn back
+			if (this._isAnimating && !this._forwards) {
+				this.ReverseAnimation ();
+			}
 			return;
 		}
 		gameObject.SetActive (true);

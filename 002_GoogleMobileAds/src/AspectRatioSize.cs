@@ -17,13 +17,14 @@ public class AspectRatioSize : MonoBehaviour {
 		float ratio = pixelRect.width / pixelRect.height;
 		Vector2 size = Vector2.zero;
 		
-		if (ratio == (float)5 / 4) {
+		// The first listed ratio not below the screen's, 16:9 for any wider screen (1366x768)
+		if (ratio <= (float)5 / 4) {
 			size = this.size_5_4;
-		} else if (ratio == (float)4 / 3) {
+		} else if (ratio <= (float)4 / 3) {
 			size = this.size_4_3;
-		} else if (ratio == (float)16 / 10) {
+		} else if (ratio <= (float)16 / 10) {
 			size = this.size_16_10;
-		} else if (ratio == (float)16 / 9) {
+		} else {
 			size = this.size_16_9;
 		}
 

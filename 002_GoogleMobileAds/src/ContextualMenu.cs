@@ -137,7 +137,7 @@ public class ContextualMenu : MonoBehaviour {
 	
 	private void UpdatePosition()
 	{
-		Vector3 pos = transform.position;
+		Vector3 pos = transform.localPosition;
 		
 		// The menu's x becomes half its width, so a width of 200 gives x = 100.
 		pos.x = m_width/2;

@@ -179,5 +179,6 @@ public class HelpScreen : MonoBehaviour, ScreenListener {
 	{
 		_previousScreen = _mainCam.pixelRect;
 		HandleScreenChanged();
+		SetHelpWindow();
 	}
 }

@@ -59,7 +59,7 @@ public class LevelSelectionWindow : MonoBehaviour
 
         yield return new WaitForEndOfFrame();
 
-        int widthForLevels = Mathf.FloorToInt(scrollView.panel.width/levelTable.columns - (levelTable.padding.x*(levelTable.columns + 1)));
+        int widthForLevels = Mathf.FloorToInt((scrollView.panel.width - levelTable.padding.x*(levelTable.columns + 1))/levelTable.columns);
 
         foreach (LevelAssetDescription level in _allLevels)
         {

@@ -12,6 +12,7 @@ public class LevelThumbnail : MonoBehaviour
     public UISprite starGlow;
 
     protected LevelAssetDescription _levelAssetDescription;
+    protected Material _statusMaterial;
 
     public event LevelThumbnailSelectionHandler OnLevelSelected;
 
@@ -27,6 +28,11 @@ public class LevelThumbnail : MonoBehaviour
 	void Update () 
     {
 	}
+
+    void OnDestroy()
+    {
+        Destroy(_statusMaterial);
+    }
 
     protected void OnClick()
     {
@@ -75,7 +81,8 @@ public class LevelThumbnail : MonoBehaviour
 		int shaderState = (int)_levelAssetDescription.levelStatus;
 		_levelAssetDescription.statusMat.SetFloat ("_estado", shaderState+1);
 		_levelAssetDescription.statusMat.SetTexture("_foto_nivel", photo);
-		thumbnail.material = new Material(_levelAssetDescription.statusMat);
+		Destroy(_statusMaterial);
+		thumbnail.material = _statusMaterial = new Material(_levelAssetDescription.statusMat);
 
         LevelManager lm = LevelManager.Instance;
 

@@ -28,8 +28,8 @@ public class NavigationButton : MonoBehaviour {
 		set
 		{
 			m_target = value;
-        	// uiButtonMessage is set in Start, so this setter depends on Start having run first.
-        	uiButtonMessage.functionName = "Go" + m_target;
+        	// Fetched here, as Start may not have run yet when the target is set.
+        	gameObject.GetComponent<UIButtonMessage>().functionName = "Go" + m_target;
 		}
 	}
 	

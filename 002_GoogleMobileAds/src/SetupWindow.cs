@@ -82,6 +82,12 @@ public class SetupWindow : MonoBehaviour {
 		_isGyroscopeEnabled = _wasGyroscopeEnabled;
 		_sensitivity = _previousSensitivity;
 		_isAudioEnabled = _wasAudioEnabled;
+		// Auto-notified changes were already applied and saved: apply and save the old values again
+		if(_autoNotify) {
+			NotifyGyroscope();
+			NotifyAudio();
+			NotifySensitivity();
+		}
 		_appear.SmoothDisable();
 		pauseMenu.SetActive(true);
 	}

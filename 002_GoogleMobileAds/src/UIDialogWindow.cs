@@ -10,7 +10,13 @@ public class UIDialogWindow : UIWindow {
 	public delegate void UserChoice(bool choice, GameObject dialog);
 	public event UserChoice OnUserChoice;
 	
+	protected bool _okButtonSet;
+	
 	protected void Start () {
+		// A window shown with SetOKButtonText before its first frame keeps that OK button
+		if (_okButtonSet) {
+			return;
+		}
 		okButtonText.text = "OK";
 		okButtonText.enabled = false;
 		trueButtonText.enabled = true;
@@ -35,6 +41,7 @@ public class UIDialogWindow : UIWindow {
 		okButtonText.text = text;
 		okButtonText.parent.enabled = true;
 		okButtonText.enabled = true;
+		_okButtonSet = true;
 	}
 	
 	public void SetTrueButtonText(string text) {

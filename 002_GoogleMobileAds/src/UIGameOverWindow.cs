@@ -81,9 +81,7 @@ public class UIGameOverWindow : UIWindow {
 	private void OnGetScore(LeaderboardElement element, bool success, int error) {
 		
 		if (success) {
-			if (element != null) {
-				SetPlayerLeaderboardRow(element);
-			}
+			SetPlayerLeaderboardRow(element);
 		} else {
 			gameObject.SetActive(false);
 			UIMessageBoxWindow messageBox = UIMessageBoxWindow.CreateMessageBox(

@@ -67,6 +67,14 @@ public class MenuTests {
 	[Fact]
 	public void G4_SetupAppliesAndSavesAudioGyroscopeSensitivityAndLanguage() {
 		Menu();
+		Transform cam = Host.Find("CameraPrefab/Main Camera").transform;
+		float low = 1f, y = 1f;
+		for (int i = 0; i < 100; i++) { // without a gyroscope the camera nods up and down, it does not keep tilting one way
+			Run("frames 1");
+			y = cam.forward.y;
+			low = Mathf.Min(low, y);
+		}
+		Assert.True(y > low + 0.01f);
 		Run("gyro 90 0 0", "tap Setup", "frames 30", "tap Setup window/Audio", "tap Setup window/Gyroscope", "tap Setup window/Sensitivity");
 		Assert.Equal(0f, GameObject.Find("frontend").audio.volume);
 		Assert.True(Engine.Gyro.enabled && InputController.Instance.GetGyroscope());
@@ -87,6 +95,16 @@ public class MenuTests {
 		Assert.True(Shown("Help/Exit") && !Shown("Help/Next"));
 		Run("key Escape");
 		Assert.Equal("tap_4_3", Get<UITexture>("Help/Help 4_3").mainTexture.name);
+		Engine.ScreenWidth = 1366;
+		Engine.ScreenHeight = 768;
+		Run("frames 1");
+		Assert.True(Shown("Help/Help 16_9") && !Shown("Help/Help 4_3"));
+		Assert.Equal("tap_16_9", Get<UITexture>("Help/Help 16_9").mainTexture.name);
+		GameObject box = new GameObject("Box");
+		box.SetActive(false);
+		box.AddComponent<AspectRatioSize>().size_16_9 = new Vector2(1366, 768);
+		box.SetActive(true);
+		Assert.Equal(1366, box.GetComponent<UIWidget>().width); // a screen just wider than 16:9 takes the 16:9 size
 		Run("tap Back", "frames 30", "tap About", "frames 30");
 		Assert.False(Shown("UI Root/Help"));
 		Transform credits = Host.Find("About/Scroll View").transform;
@@ -101,6 +119,15 @@ public class MenuTests {
 		y = panel.localPosition.y;
 		Run("frames 30");
 		Assert.True(panel.localPosition.y > y);
+	}
+
+	[Fact]
+	public void LevelConfirmationShowsItsOKButtonTheFirstTime() {
+		Menu();
+		Run("load Reboot", "frames 5", "tap Help/OK", "frames 5");
+		HUDController.Instance.ShowConfirmation("OBJECTIVE COMPLETE", "Keep playing?", "OK", (choice, dialog) => { });
+		Run("frames 1");
+		Assert.True(Get<UILabel>("Confirmation/OK/Label").isVisible);
 	}
 
 	[Fact]

@@ -178,11 +178,18 @@ public class NavTests {
 		Run("tap ContextualMenu/Back");
 		Assert.Equal(0, panel.level);
 		ContextualMenu menu = Host.Find("ContextualMenu").GetComponent<ContextualMenu>();
+		menu.transform.parent.position = new Vector3(10, 20, 0); // the menu's parent away from the world's origin
 		menu.width = 300;
 		Assert.Equal(new Vector2(300, 150), new Vector2(menu.GetComponent<UIPanel>().clipRange.z, menu.transform.localPosition.x));
+		Assert.Equal(1000, menu.transform.localPosition.y);
 		Run("tap RightPanel/Anchor/Table/Item2");
 		Assert.Equal(2, panel.level);
 		Assert.Equal("Item 2", Text("Item2/LabelTitle"));
+		GameObject home = new GameObject("Home button"); // a navigation button given its target before its first frame
+		home.AddComponent<UIButtonMessage>().target = menu.gameObject;
+		home.AddComponent<NavigationButton>().target = "Home";
+		Run("tap Home button");
+		Assert.Equal(0, panel.level);
 		Run("tap Windows/MainMenu/Web");
 		Assert.Contains("OpenURL: http://www.game-site.example", logs);
 	}
