@@ -74,6 +74,7 @@ public class AdController : MonoBehaviour {
 	
 	protected void HandleInterstitialClosed (object sender, System.EventArgs args) {
 		_isBannerReady = false;
+		_interstitial.Destroy();
 		_interstitial = new InterstitialAd(_adUnitID);
 		_interstitial.AdLoaded += HandleInterstitialLoaded;
 		_interstitial.AdClosed += HandleInterstitialClosed;

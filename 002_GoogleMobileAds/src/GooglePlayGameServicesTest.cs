@@ -4,6 +4,8 @@ using GoogleMobileAds.Api;
 
 public class GooglePlayGameServicesTest : MonoBehaviour
 {
+	protected BannerView _bannerView;
+
 	protected void Start() {
 		// recommended for debugging:
 		PlayGamesPlatform.DebugLogEnabled = true;
@@ -12,9 +14,13 @@ public class GooglePlayGameServicesTest : MonoBehaviour
 		PlayGamesPlatform.Activate();
 
 		// Initialize Ads banner
-		BannerView bannerView = new BannerView("YOUR_AD_UNIT_ID", AdSize.Banner, AdPosition.Top);
+		_bannerView = new BannerView("YOUR_AD_UNIT_ID", AdSize.Banner, AdPosition.Top);
 		AdRequest request = new AdRequest.Builder().AddKeyword("unity").Build();
-		bannerView.LoadAd(request);
+		_bannerView.LoadAd(request);
+	}
+
+	protected void OnDestroy() {
+		if (_bannerView != null) _bannerView.Destroy();
 	}
 
 	public void OnLogin() {

@@ -53,16 +53,19 @@ public class LeaderboardsWindow : MonoBehaviour {
 	protected void UpdateLevelInformation () {
 		string currentLevelTag = _allLevels[_currentLevel];
 		levelLabel.text = currentLevelTag;
+		errorLabel.text = "";
 		int numStats = -1;
 		
 		menuController.SetLoadingIcon (true);
 		_statsSession.GetNumStats (currentLevelTag, (bool success, string result, int error) => {
 			menuController.SetLoadingIcon(false);
+			if (currentLevelTag != _allLevels[_currentLevel]) return;
 			if (success) {
 				numStats = int.Parse (result);
 				menuController.SetLoadingIcon(true);
 				_statsSession.GetTopScores (0, numStats, currentLevelTag, (int count, List<LeaderboardElement> topScores, bool success2, int error2) => {
 					menuController.SetLoadingIcon(false);
+					if (currentLevelTag != _allLevels[_currentLevel]) return;
 					if (success2) {
 						PopulateScrollView (topScores);
 					} else {
@@ -76,6 +79,7 @@ public class LeaderboardsWindow : MonoBehaviour {
 	}
 	
 	protected void PopulateScrollView (List<LeaderboardElement> rows) {
+		StopAllCoroutines ();
 		StartCoroutine (PopulateScrollViewCoroutine (rows));
 	}
 

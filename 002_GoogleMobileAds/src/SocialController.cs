@@ -70,6 +70,7 @@ public class SocialController : MonoBehaviour {
         if (sc == this)
         {
             DontDestroyOnLoad(gameObject);
+            Init();
         }
         else
         {
@@ -88,7 +89,10 @@ public class SocialController : MonoBehaviour {
 	
     private void Init()
     {
-        _rnd = new System.Random((int)(Time.captureFramerate));
+        if (_rnd != null)
+            return;
+
+        _rnd = new System.Random();
 
         Facebook.instance.OnCallBack += onFBUpdateReturn;
 		Twitter.instance.OnCallBack += onTwitterUpdateReturn;
@@ -380,7 +384,7 @@ public class SocialController : MonoBehaviour {
 	{
         if (Twitter.instance.IsBinded)
         {
-            if (text.Length + pictureURL.Length <= 140)
+            if (text.Length + 1 + pictureURL.Length <= 140)
             {
                 Twitter.instance.Share(text + " " + pictureURL);
             }
@@ -397,7 +401,7 @@ public class SocialController : MonoBehaviour {
         {	
 			Authorize(UniShare.PlatformType.TWITTER);
 			
-			if(text.Length + pictureURL.Length <= 140)
+			if(text.Length + 1 + pictureURL.Length <= 140)
             {
 				TwitterPendingMessage = text + " " + pictureURL;
             }

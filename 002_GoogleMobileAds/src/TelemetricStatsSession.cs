@@ -47,6 +47,14 @@ public class TelemetricStatsSession : MonoBehaviour {
 			user = "anonymous";
 		}
 
+		switch (Application.platform) {
+			case RuntimePlatform.IPhonePlayer: PLATFORM = (int)StatsPlatform.PT_IOS; break;
+			case RuntimePlatform.WindowsPlayer: case RuntimePlatform.WindowsEditor: PLATFORM = (int)StatsPlatform.PT_WINDOWS; break;
+			case RuntimePlatform.OSXPlayer: case RuntimePlatform.OSXEditor: PLATFORM = (int)StatsPlatform.PT_DARWIN; break;
+			case RuntimePlatform.LinuxPlayer: PLATFORM = (int)StatsPlatform.PT_LINUX; break;
+			default: PLATFORM = (int)StatsPlatform.PT_ANDROID; break;
+		}
+
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		
 		JSONArray array = new JSONArray();
@@ -180,6 +188,7 @@ public class TelemetricStatsSession : MonoBehaviour {
 		if (_batchedEvents.Count == 0) yield break;
 
 		List<TelemetricEvent> batchedEventsCopy = new List<TelemetricEvent>(_batchedEvents);
+		_batchedEvents.RemoveRange(0, batchedEventsCopy.Count);
 		
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 
@@ -245,7 +254,6 @@ public class TelemetricStatsSession : MonoBehaviour {
 				if (Delegate != null) Delegate(false, null, new int[] { 1 });
 			}
 
-			_batchedEvents.RemoveRange(0, batchedEventsCopy.Count);
 			json.DestroyInstance();
 		});
 	}

@@ -46,6 +46,17 @@ public class ScoreTests {
 		Run("tap Leaderboards/Next", "frames 5");
 		Assert.Equal("NEXUS", Text("Leaderboards/Level"));
 		Assert.Equal(new[] { "1 sc_bob 1500", "2 sc_cy 1200 *", "3 sc_ann 900" }, Rows("Leaderboards/Scroll View/Table"));
+		// pressed to and fro in one frame, before any answer comes: only the level shown is listed, once
+		Action<string, string> taps = (first, then) => {
+			for (int i = 0; i < 7; i++)
+				UICamera.Tap(Host.Find("Leaderboards/" + (i % 2 == 0 ? first : then)));
+			Run("frames 5");
+		};
+		taps("Next", "Previous");
+		Assert.Equal("GARDEN", Text("Leaderboards/Level"));
+		Assert.Empty(Rows("Leaderboards/Scroll View/Table"));
+		taps("Previous", "Next");
+		Assert.Equal(new[] { "1 sc_bob 1500", "2 sc_cy 1200 *", "3 sc_ann 900" }, Rows("Leaderboards/Scroll View/Table"));
 		Run("tap Leaderboards/Previous", "frames 5", "tap Leaderboards/Previous", "frames 5");
 		Assert.Equal("BELTS", Text("Leaderboards/Level"));
 		Assert.Empty(Rows("Leaderboards/Scroll View/Table"));

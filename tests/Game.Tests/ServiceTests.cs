@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
+using Boomlagoon.JSON;
 using GoogleMobileAds.Api;
 using GooglePlayGames;
 using UnityEngine;
@@ -99,13 +100,50 @@ public class ServiceTests {
 	}
 
 	[Fact]
+	public void G15_ASocialControllerTheSceneHoldsIsFoundAndShares() {
+		Start("test-log");
+		UnityEngine.Object.Instantiate(PrefabDictionary.controllerDictionary.GetPrefabByName("SocialController")); // one in the scene, not made by Instance
+		Run("frames 61"); // at most one sign-in every 2 s
+		SocialController.Instance.FBShareInfo();
+		Run("frames 2");
+		Assert.Single(UnityEngine.Object.FindObjectsOfType<SocialController>());
+		Assert.Contains(log, l => l.StartsWith("[Share] FACEBOOK post: \"Come and play with me!\" ["));
+	}
+
+	[Fact]
+	public void G14_ABatchCommittedBeforeTheLastOneIsAnsweredSendsOnlyTheNewEvents() {
+		TestServer.Start();
+		Start("test-log");
+		TelemetricStatsSession stats = TelemetricStatsSession.CreateInstance("http://stats.example/rpc", false);
+		string session = null;
+		stats.StartSession("ana", (ok, id, e) => session = id);
+		Run("frames 2");
+		Action<string> add = tag => {
+			JSONObject data = new JSONObject();
+			data.Add("tag", tag);
+			data.Add("location", "Reboot.wave1");
+			stats.AddBatchedEvent(new TelemetricEvent(data, new JSONObject(), TelemetricEvent.TelemetricEventType.EV_GAMEPLAY));
+		};
+		add("game.wave.ended");
+		add("game.wave.started");
+		stats.CommitBatchedEvents(null);
+		add("player.passive.death");
+		stats.CommitBatchedEvents(null); // before the first is answered, as a death soon after a wave's end
+		Run("frames 10");
+		stats.EndSession(null);
+		Run("frames 2");
+		TestServer.Output("telemetry session " + session + " of ana ended with 3 events");
+	}
+
+	[Fact]
 	public void G14_PlayingALevelSendsTheSessionAndEachBatchOfGameplayEventsToTheServer() {
 		TestServer.Start();
 		Start(null, "ana");
 		Run("frames 230", "tap Game", "frames 20", "tap Select", "frames 30", "tap Play", "frames 80", "tap Loading screen/Play", "frames 5", "tap Help/OK", "frames 60");
-		foreach (var (target, shots) in new[] { ("Soldier 1/Body", 2), ("Soldier 3/Body", 4), ("Barrel 10", 3) }) { // the first wave, in its order
+		foreach (var (spawn, shots) in new[] { (1, 2), (2, 4), (0, 3) }) { // the first wave, in its order: the zone's soldier each spawn picks, then the barrel
+			GameObject target = spawn == 0 ? Host.Find("Barrel 10") : StandardSoldierBehavior.GetSpawnedStdSoldiers().First(s => s.spawnEvent == spawn).transform.Find("Body").gameObject;
 			for (int i = 0; i < shots; i++) {
-				Click(Host.Find(target), Camera.main);
+				Click(target, Camera.main);
 				Run("frames 6");
 			}
 			Run("frames 30");
