@@ -220,6 +220,7 @@ public class BlurBehavior: BossBehavior
 					string copyMaterialName = sourceMaterials[j].name + " (Instance)";
 					if (rendMaterilaName == copyMaterialName)
 					{
+						Destroy(rendMaterials[i]);
 						rendMaterials[i] = destinationMaterials[j];
 					}
 				}

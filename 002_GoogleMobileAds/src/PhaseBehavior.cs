@@ -63,14 +63,13 @@ public class PhaseBehavior: BossBehavior
 	protected void Update()
 	{
 		if(_healing && _healingAnimStart){
-			float healthDiff = _healthPerState - _initialRecoverHealth;
 			_recoverTime += Time.deltaTime;
 			
 			if(_currentHealth >= _healthPerState){
 				_currentHealth = _healthPerState;
 			}
 			else {
-				_currentHealth = _initialRecoverHealth + (_recoverTime * healthDiff) / _timeToRecover;
+				_currentHealth = (_recoverTime * _healthPerState) / _timeToRecover;
 			}
             float tempRecoverTime = _recoverTime - _initialRecoverHealth * _timeToRecover;
             float startAmbrosia = (tempRecoverTime * 5.0f) / 3.425f;

@@ -234,7 +234,7 @@ public class PickupBehavior: SpawnBehavior
 	
 	void OnPress (bool pressed)
 	{
-		if(pressed)
+		if(pressed && !_isMovingTowardsTarget)
 		{
 			PickItem();
 			

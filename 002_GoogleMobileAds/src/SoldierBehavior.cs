@@ -333,8 +333,7 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 		if(ssCount == 0) return null;
 		if(ssCount == 1) return availableSoldiers[0];
 		
-		UnityEngine.Random.seed = (int)Time.time;
-		int rnd = Mathf.RoundToInt(UnityEngine.Random.value*(ssCount-1));
+		int rnd = UnityEngine.Random.Range(0, ssCount);
 		return availableSoldiers[rnd];
 	}
 	

@@ -395,11 +395,12 @@ public class SpawnController : MonoBehaviour {
 	{
 		lock(_activeSpawnsToRemove)
 		{
-			foreach(SpawnData sd in _activeSpawnsToRemove)
+			// each pickup's own timer: they all live as long, so the oldest queued is the one whose time is up
+			if(_activeSpawnsToRemove.Count > 0)
 			{
-				activeSpawns.Remove(sd);
+				activeSpawns.Remove(_activeSpawnsToRemove[0]);
+				_activeSpawnsToRemove.RemoveAt(0);
 			}
-			_activeSpawnsToRemove.Clear();
 		}
 	}
 	

@@ -288,8 +288,7 @@ public class StandardSoldierBehavior : SoldierBehavior, IDamagable
         }
         else
         {
-            Random.seed = (int) Time.time;
-            int sel = Mathf.RoundToInt(Random.value * (count - 1));
+            int sel = Random.Range(0, count);
             return stdSoldiers[sel];
         }
     }

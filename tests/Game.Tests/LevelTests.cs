@@ -91,6 +91,8 @@ public class LevelTests {
 		PlayReboot();
 		PlayerController player = PlayerController.Instance;
 		ScoreController score = ScoreController.Instance;
+		// A zone's free soldier is picked at random, also within one second.
+		Assert.Equal(2, Enumerable.Range(0, 40).Select(i => SoldierBehavior.GetSoldierByZone("left")).Distinct().Count());
 		// Wave 1: soldier 1, then (spawn_one) a shielded soldier on the right; both killed before they shoot.
 		StandardSoldierBehavior first = Soldier(1);
 		Assert.Equal(1, first.id);
@@ -154,6 +156,19 @@ public class LevelTests {
 		Assert.False(Shown("Level complete"));
 		Assert.False(PlayerController.Instance.IsMissionCompleted());
 		Assert.True(GameController.Instance.gameOver);
+		Run("tap Game over/Restart", "frames 80", "tap Loading screen/Play", "frames 5"); // the level's barrel once, not the one destroyed
+		Assert.Equal("Reboot", Application.loadedLevelName);
+		Assert.True(SceneItemBehavior.GetAllSceneItems().Single() != null && SceneItemBehavior.GetFreeItemsInSpot(10).Single() != null);
+	}
+
+	[Fact]
+	public void ABonusPickupFliesToTheScoreAndStartsTheScoreBonus() {
+		Start(null);
+		PlayReboot();
+		PickupBehavior.GetPickupById(3, PickupBehavior.PickupType.Bonus).Spawn(9, SpawnController.Instance.ldc.data.defaultData, null);
+		Run("frames 5", "tap Center/Bonus(Clone)", "frames 20");
+		Assert.False(Shown("Center/Bonus(Clone)"));
+		Assert.Equal(5f, typeof(ScoreController).GetField("_scoreBonus", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ScoreController.Instance));
 	}
 
 	static SpawnData Spawn(string json) { SpawnData d = new SpawnData(); d.LoadData(JSONObject.Parse(json)); return d; }
