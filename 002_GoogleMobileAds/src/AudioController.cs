@@ -379,7 +379,7 @@ public class AudioController : MonoBehaviour {
 	public bool Stop(AudioSource audioSrc) {
 		if (audioSrc != null) {
 			if (audioSrc.gameObject.name.Contains("Audio: ")) {
-				Destroy(audioSrc);
+				Destroy(audioSrc.gameObject);
 			}
 			else {
 				audioSrc.Stop();
@@ -475,6 +475,7 @@ public class AudioController : MonoBehaviour {
 		Volume = maxVolume;
 		Pitch = 1.0f;
 		_rnd = new System.Random(System.Environment.TickCount);
+		OnLevelWasLoaded(Application.loadedLevel); // the scene it starts in gets no OnLevelWasLoaded
 	}
 
 	/* Apply the saved audio setting */
@@ -487,6 +488,10 @@ public class AudioController : MonoBehaviour {
 	void Update() {
 		if (muted)
 			return;
+		
+		// Drop the sounds that were never played or are gone (a non-looping clip ends by itself)
+		fadingInSounds.RemoveAll(s => s == null);
+		fadingOutSounds.RemoveAll(s => s == null);
 		
 		AudioSource fadeInDone = null;
 		AudioSource fadeOutDone = null;

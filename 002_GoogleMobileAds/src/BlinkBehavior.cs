@@ -34,6 +34,7 @@ public class BlinkBehavior : MonoBehaviour {
 			if(destroyObject){
 				Destroy (this.gameObject);
 			}else{
+				target.alpha = 1;
 				Destroy (this);
 			}
 		}

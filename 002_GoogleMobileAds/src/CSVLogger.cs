@@ -26,6 +26,7 @@ public class CSVLogger {
 	}
 
 	public static void Close() {
+		if (!_isOpen) return;
 		_sw.Close();
 		_isOpen = false;
 	}

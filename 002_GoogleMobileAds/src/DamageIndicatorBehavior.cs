@@ -34,6 +34,11 @@ public class DamageIndicatorBehavior : MonoBehaviour
 		}
 	}
 
+	protected void OnDestroy()
+	{
+		_allIndicators.Remove(this);
+	}
+
 	public static void CancelAllIndicators() {
 		foreach( DamageIndicatorBehavior indicator in _allIndicators ) {
 			Destroy( indicator.gameObject );

@@ -752,12 +752,14 @@ public class HUDController : MonoBehaviour {
                 _nextBullet = (UIBullet) _nextBullet.GetPreviousItem();
             }
         } else {
-            _nextBullet = (UIBullet) _nextBullet.GetNextItem();
+            _nextBullet = _nextBullet == null ? UIBullet.allBullets[0] : (UIBullet) _nextBullet.GetNextItem();
 
             for (; delta > 0 && _nextBullet != null; delta--) {
                 _nextBullet.Lighten();
                 _nextBullet = (UIBullet) _nextBullet.GetNextItem();
             }
+            // back to the last lit bullet, the next one to darken
+            _nextBullet = _nextBullet == null ? UIBullet.allBullets[UIBullet.allBullets.Count - 1] : (UIBullet) _nextBullet.GetPreviousItem();
         }
     }
 

@@ -156,6 +156,10 @@ public class HudTests {
 			Press("900 500", 4);
 		Assert.Equal(0, w.GetCurrentAmmo());
 		Assert.True(Shown("Center/Reload(Clone)"));
+		HUDController.Instance.UpdateAmmo(2); // the empty bar gains two bullets, then loses them
+		Assert.Equal(new[] { true, true, false }, UIBullet.allBullets.Take(3).Select(b => b.sprite.color == Color.white));
+		HUDController.Instance.UpdateAmmo(-2);
+		Assert.DoesNotContain(UIBullet.allBullets, b => b.sprite.color == Color.white);
 		Assert.Equal(12, w.Reload());
 		Run("frames 1");
 		Assert.False(Shown("Center/Reload(Clone)"));
@@ -166,6 +170,19 @@ public class HudTests {
 		Run("frames 30");
 		Assert.Equal(2, w.Reload());
 		Assert.Equal(12, w.GetCurrentAmmo());
+	}
+
+	// A blink that keeps its object leaves its widget shown when it ends (the reload prompt ends hidden: 7 blinks in 2 s).
+	[Fact]
+	public void BlinkKeepingItsObjectEndsShown() {
+		Play();
+		HUDController.Instance.MustReload();
+		Run("frames 1");
+		ReloadBehavior blink = Host.Find("Center/Reload(Clone)").GetComponent<ReloadBehavior>();
+		blink.destroyObject = false;
+		Run("frames 70");
+		Assert.Null(Host.Find("Center/Reload(Clone)").GetComponent<ReloadBehavior>());
+		Assert.Equal(1f, blink.target.alpha);
 	}
 
 	// The shield drains 5 energy a second and drops by itself when empty; short of 23 % energy a long press shows only a red load, no shockwave.

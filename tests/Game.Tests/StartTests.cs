@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -34,6 +35,11 @@ public class StartTests {
 		foreach (string shown in new[] { "UI Root/Logo: sprite logo", "Table/Game/Label: label \"GAME\"", "Table/About/Label: label \"ABOUT\"", "UI Root/Exit: sprite button" })
 			Assert.Contains(shown, screen.ToString());
 		Assert.True(GameObject.Find("frontend").audio.isPlaying);
+		List<string> errors = new List<string>();
+		Application.RegisterLogCallback((text, stack, type) => { if (type == LogType.Exception) errors.Add(text); });
+		AudioController.Instance.FadeIn("nothing"); // a name with no sound: nothing fades in
+		Run("frames 2");
+		Assert.Empty(errors);
 		Assert.Equal("http://stats-prod.example/rpc", PlayerPrefs.GetString("accountsURL"));
 		Assert.Equal("http://stats-prod.example/rpc", PlayerPrefs.GetString("statsURL"));
 		Assert.Equal(1, PlayerPrefs.GetInt("isStatsAllowed"));
@@ -42,6 +48,22 @@ public class StartTests {
 			Assert.Equal("Scene,Message,Script", csv.ReadLine());
 			Assert.Contains("splash,dynamic load of /PrefabDictionary,PrefabDictionary.cs", csv.ReadToEnd());
 		}
+		Assert.True(CSVLogger.Log("menu", "closing", "StartTests.cs"));
+		CSVLogger.Close(); // nothing more is written
+		Assert.False(CSVLogger.Log("menu", "closed", "StartTests.cs"));
+	}
+
+	// A level as the first scene (with the game camera that the splash's controllers would make): the audio controller made there finds the level's music.
+	[Fact]
+	public void G1_LevelAsFirstScenePlaysItsMusic() {
+		Engine.Reset();
+		GameObject cam = new GameObject("Main Camera");
+		cam.AddComponent<Camera>();
+		cam.tag = "MainCamera";
+		UnityEngine.Object.DontDestroyOnLoad(cam);
+		Host.Start("Garden");
+		Run("tap Help/OK", "frames 5");
+		Assert.True(AudioController.Instance.GetAudioSource("Garden").isPlaying);
 	}
 
 	[Fact]
