@@ -95,8 +95,8 @@ public static partial class GameScenes {
 
 	static void NavCommon(bool mainCamera) {
 		// What the splash's SceneController sets (the WWW stand-in sends it to SERVER_URL).
-		PlayerPrefs.SetString("accountsURL", "http://stats-prod.example/rpc");
-		PlayerPrefs.SetString("statsURL", "http://stats-prod.example/rpc");
+		PlayerPrefs.SetString("accountsURL", "https://stats-prod.example/rpc");
+		PlayerPrefs.SetString("statsURL", "https://stats-prod.example/rpc");
 		UICam("UICamera", mainCamera);
 		GUIController gui = Obj("GUIController", null).AddComponent<GUIController>();
 		gui.messageBoxPrefab = navBox;

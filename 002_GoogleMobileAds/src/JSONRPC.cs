@@ -213,6 +213,7 @@ public class JSONRPC : MonoBehaviour
 				{
 					Delegate(ERROR.TIMEOUT_ERROR, new JSONObject());
 				}
+				httpRequest.Dispose();
 				yield break;
 			}
 
@@ -277,6 +278,8 @@ public class JSONRPC : MonoBehaviour
 				Delegate(ERROR.HTTP_ERROR, error);
 			}
 		}
+
+		httpRequest.Dispose();
 	}
 
 	//coroutine that gets called by SendBatchedRequests()
@@ -310,6 +313,7 @@ public class JSONRPC : MonoBehaviour
 					// array holding only the error text.
 					Delegate(ERROR.TIMEOUT_ERROR, new JSONArray());
 				}
+				httpRequest.Dispose();
 				yield break;
 			}
 
@@ -369,6 +373,8 @@ public class JSONRPC : MonoBehaviour
 				Delegate(ERROR.HTTP_ERROR, error);
 			}
 		}
+
+		httpRequest.Dispose();
 	}
 
 	//utilitity function to convert a JSON array to a string array
@@ -458,11 +464,15 @@ public class JSONRPC : MonoBehaviour
 	//utility function for parsing the error code
 	public static int ParseErrorCode(JSONObject response)
 	{
-		// Returns 0 when the lookup yields null. Otherwise it reads error.code and truncates it to
-		// int.
+		// Returns 0 when the lookup yields null, and HTTP_ERROR for the plain-string error of the
+		// HTTP_ERROR reply built above. Otherwise it reads error.code and truncates it to int.
 		JSONValue error = response["error"];
 		if (error != null)
 		{
+			if (error.Type != JSONValueType.Object)
+			{
+				return (int)ERROR.HTTP_ERROR;
+			}
 			JSONObject obj = error.Obj;
 			JSONValue code = obj["code"];
 			return (int)code.Number;
@@ -486,7 +496,8 @@ public class JSONRPC : MonoBehaviour
 		{
 			JSONObject obj = value.Obj;
 			
-			results[i++] = ParseErrorCode(obj);
+			// The HTTP_ERROR batch reply holds only the error text, a plain string.
+			results[i++] = obj == null ? (int)ERROR.HTTP_ERROR : ParseErrorCode(obj);
 		}
 		
 		return results;

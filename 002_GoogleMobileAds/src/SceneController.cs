@@ -122,12 +122,12 @@ public class SceneController : MonoBehaviour {
 			PlayerPrefs.SetString ("statsURL", "http://192.168.69.45:8080/rpc");
 			break;
 		case NodeJSServer.welsazaOpenshift :
-			PlayerPrefs.SetString ("accountsURL", "http://stats-dev.example/rpc");
-			PlayerPrefs.SetString ("statsURL", "http://stats-dev.example/rpc");
+			PlayerPrefs.SetString ("accountsURL", "https://stats-dev.example/rpc");
+			PlayerPrefs.SetString ("statsURL", "https://stats-dev.example/rpc");
 			break;
 		case NodeJSServer.production :
-			PlayerPrefs.SetString ("accountsURL", "http://stats-prod.example/rpc");
-			PlayerPrefs.SetString ("statsURL", "http://stats-prod.example/rpc");
+			PlayerPrefs.SetString ("accountsURL", "https://stats-prod.example/rpc");
+			PlayerPrefs.SetString ("statsURL", "https://stats-prod.example/rpc");
 			break;
 		
 		}

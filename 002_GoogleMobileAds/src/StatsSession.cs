@@ -464,6 +464,8 @@ public class StatsSession : MonoBehaviour
 						}
 						);
 					} else {
+						// Fail! End the opened session, then return error.
+						EndStatsSession(null);
 						Delegate(false,error1);
 					}
 				}

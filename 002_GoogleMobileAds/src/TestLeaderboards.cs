@@ -23,11 +23,11 @@ public class TestLeaderboards : MonoBehaviour {
 		switch(server)
 		{
 		case Server.Production :
-			url = "http://leaderboards-production.example/rpc";
+			url = "https://leaderboards-production.example/rpc";
 			break;
 		
 		case Server.Dradenor :
-			url = "http://leaderboards-staging.example/rpc";
+			url = "https://leaderboards-staging.example/rpc";
 			break;
 		
 		case Server.Local :
@@ -70,6 +70,7 @@ public class TestLeaderboards : MonoBehaviour {
 						if(!startSuccess)
 						{
 							statsSession.DestroyInstance();
+							loginSession.DestroyInstance();
 							throw new System.Exception("Failed to start stats session!");
 						}
 						 
@@ -78,6 +79,7 @@ public class TestLeaderboards : MonoBehaviour {
 							if(!setSuccess)
 							{
 								statsSession.DestroyInstance();
+								loginSession.DestroyInstance();
 								throw new System.Exception("Failed to set stat!");
 							}
 
@@ -86,6 +88,7 @@ public class TestLeaderboards : MonoBehaviour {
 								if(!endSuccess)
 								{
 									statsSession.DestroyInstance();
+									loginSession.DestroyInstance();
 									throw new System.Exception("Failed to close stats session!");
 								}
 
@@ -94,6 +97,7 @@ public class TestLeaderboards : MonoBehaviour {
 									if(!statsSuccess)
 									{
 										statsSession.DestroyInstance();
+										loginSession.DestroyInstance();
 										throw new System.Exception("Failed to get stats!");
 									}
 
@@ -101,6 +105,8 @@ public class TestLeaderboards : MonoBehaviour {
 										
 										if(!userStatsSuccess)
 										{
+											statsSession.DestroyInstance();
+											loginSession.DestroyInstance();
 											throw new System.Exception("Failed to get user stats!");
 										}
 
@@ -121,6 +127,7 @@ public class TestLeaderboards : MonoBehaviour {
 				loginSession.CreateUser(user, password, email, delegate(bool createSuccess, string createResult, int createError) {
 
 					GUIController.Instance.SetLoading(false);
+					loginSession.DestroyInstance();
 
 					if(!createSuccess)
 						throw new System.Exception("Failed to create account!");

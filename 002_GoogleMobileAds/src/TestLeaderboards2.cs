@@ -14,6 +14,7 @@ public class TestLeaderboards2 : MonoBehaviour {
 
 		LoginSession session = LoginSession.CreateInstance (url, true);
 		session.LoginUser (user, password, (bool success, string result, int error) => {
+			session.DestroyInstance ();
 			if (success) {
 					
 				string token = result;
@@ -23,7 +24,10 @@ public class TestLeaderboards2 : MonoBehaviour {
 					if (success2) {
 						stats.SetStat (user, token, (int)Time.time, null, (bool success3, string result3, int error3) => {
 							stats.EndStatsSession (null);
+							stats.DestroyInstance ();
 						});
+					} else {
+						stats.DestroyInstance ();
 					}
 				});
 			}

@@ -26,6 +26,10 @@ public class UILogWindow : MonoBehaviour {
 			logLabel.text += condition;
 		});
 	}
+
+	void OnDestroy () {
+		Application.RegisterLogCallback(null);
+	}
 	
 	// Update is called once per frame
 	void Update () {

@@ -28,6 +28,13 @@ public class UITestJSONServerWindow : UIWindow {
 		writer = new StreamWriter(logPath, false);
 	}
 
+	void OnDestroy ()
+	{
+		Application.RegisterLogCallback(null);
+		if(writer != null)
+			writer.Close();
+	}
+
 	// STATIC OPERATIONS
 
 	void NewUser()

@@ -40,8 +40,8 @@ public class StartTests {
 		AudioController.Instance.FadeIn("nothing"); // a name with no sound: nothing fades in
 		Run("frames 2");
 		Assert.Empty(errors);
-		Assert.Equal("http://stats-prod.example/rpc", PlayerPrefs.GetString("accountsURL"));
-		Assert.Equal("http://stats-prod.example/rpc", PlayerPrefs.GetString("statsURL"));
+		Assert.Equal("https://stats-prod.example/rpc", PlayerPrefs.GetString("accountsURL"));
+		Assert.Equal("https://stats-prod.example/rpc", PlayerPrefs.GetString("statsURL"));
 		Assert.Equal(1, PlayerPrefs.GetInt("isStatsAllowed"));
 
 		using (StreamReader csv = new StreamReader(new FileStream(@"C:\Users\Public\AmbushCSV.log", FileMode.Open, FileAccess.Read, FileShare.ReadWrite))) {

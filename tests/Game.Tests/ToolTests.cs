@@ -56,6 +56,10 @@ public class ToolTests {
 		Until(() => Count("Session closed successfully!") == 1);
 		TestServer.Output("telemetry session \\w+ of testuser ended with 10 events");
 		Assert.Equal(0, Count("Error") + Count("Exception"));
+		TestLeaderboards production = new GameObject("Production").AddComponent<TestLeaderboards>(); // server Production
+		production.user = "testuser";
+		Run("frames 1");
+		Assert.StartsWith("https://", (string)typeof(TestLeaderboards).GetField("url", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(production));
 	}
 
 	[Fact]
