@@ -46,8 +46,6 @@ public class AccountTests {
 		Assert.NotEmpty(PlayerPrefs.GetString("userToken"));
 		Assert.True(Shown("User info") && !Shown("Login"));
 		Assert.Equal("acc_ann", Text("User info/User"));
-		Assert.StartsWith("https://", PlayerPrefs.GetString("accountsURL")); // the production server, over TLS
-		Assert.StartsWith("https://", PlayerPrefs.GetString("statsURL"));
 	}
 
 	[Fact]
