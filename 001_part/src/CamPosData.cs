@@ -32,8 +32,8 @@ public partial class CamPosData : MonoBehaviour {
 		MatXNeg = new Material(myMaterial);
 		MatYPos = new Material(myMaterial);
 		MatYNeg = new Material(myMaterial);
-		MatYPos = new Material(myMaterial);
-		MatYNeg = new Material(myMaterial);
+		MatZPos = new Material(myMaterial);
+		MatZNeg = new Material(myMaterial);
 		
 		MyMeshRenderer = (Renderer)GetComponent( typeof(Renderer) );
 				

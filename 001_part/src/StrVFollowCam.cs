@@ -44,7 +44,7 @@ public partial class StrVFollowCam : MonoBehaviour {
 	private CamPosData CurrentCamPosData ;
 	
 	private GameObject DstPoint;
-	private CamPosData DstPostData ;
+	private CamPosData DstCamPosData ;
 	
 	private MotionBlur motionBlur;
 	
@@ -67,7 +67,7 @@ public partial class StrVFollowCam : MonoBehaviour {
 		
 		//IMPORTANT: Assumes there is only one camera
 		mainCamera = transform.Find("Main Camera");
-		inputCheck = (InputCheck) mainCamera.GetComponent("InputCheck");;
+		inputCheck = (InputCheck) mainCamera.GetComponent("InputCheck");
 				
 		thisTransform = transform;
 		
@@ -125,17 +125,17 @@ public partial class StrVFollowCam : MonoBehaviour {
 		DstPoint = dst;
 		nextCamAngle = ModuloClamp(((strNavInfo) DstPoint.GetComponent(typeof(strNavInfo))).cameraAngle,0,360);
 		
-		DstPostData = (CamPosData) DstPoint.GetComponentInChildren(typeof(CamPosData));
+		DstCamPosData = (CamPosData) DstPoint.GetComponentInChildren(typeof(CamPosData));
 		// The target starts fully transparent before its renderers under CamPosData are enabled
 		// below, so it does not pop in ahead of the first transition frame.
-		DstPostData.SetAlpha(0f);
+		DstCamPosData.SetAlpha(0f);
 		
 		
 		DstPoint.transform.localScale = myScale;
 
 		//local function to show stuff properly
-		if(DstPostData){
-			Component[] renderees = DstPostData.GetComponentsInChildren(typeof(Renderer));
+		if(DstCamPosData){
+			Component[] renderees = DstCamPosData.GetComponentsInChildren(typeof(Renderer));
 		
 			foreach(Renderer ren in renderees){
 				ren.enabled = true;
@@ -165,10 +165,10 @@ public partial class StrVFollowCam : MonoBehaviour {
 		// Both keys are checked in the same frame; if both are pressed, the S target wins because
 		// the second SetMoveTo overwrites the first.
 		if(Input.GetKeyDown(KeyCode.W) && CurrentNavInfo.goToPosZ ){
-			SetMoveTo( (GameObject) CurrentNavInfo.goToPosZ );
+			SetMoveTo( CurrentNavInfo.goToPosZ );
 		}
 		if(Input.GetKeyDown(KeyCode.S) && CurrentNavInfo.goToNegZ)
-			SetMoveTo( (GameObject) CurrentNavInfo.goToNegZ );
+			SetMoveTo( CurrentNavInfo.goToNegZ );
 	}
 	
 	public virtual void updateTransition() {
@@ -200,7 +200,7 @@ public partial class StrVFollowCam : MonoBehaviour {
 			mainCamera.localEulerAngles = new Vector3 (mainCamera.localEulerAngles.x, myAmount, mainCamera.localEulerAngles.z);
 			
 			thisTransform.position = Vector3.Lerp(CurrentPoint.transform.position,DstPoint.transform.position, interpValS);
-			DstPostData.SetAlpha(1f);
+			DstCamPosData.SetAlpha(1f);
 			CurrentCamPosData.SetAlpha(1f - (interpValS * .5f));
 			
 				CurrentPoint.transform.localScale = myScale;
