@@ -65,7 +65,7 @@ public class UIForgotPasswordWindow : UIWindow {
 					"SUCCESS", 
 					"The recovery instructions have been sent to your e-mail address."
 					);
-			messageBox.OnButtonPressed += OnSuccessAknowledged;
+			messageBox.OnButtonPressed += OnSuccessAcknowledged;
 		}
 		else
 		{
@@ -87,7 +87,7 @@ public class UIForgotPasswordWindow : UIWindow {
 		Destroy(messageBox);
 	}
 	
-	private void OnSuccessAknowledged(GameObject messageBox) {
+	private void OnSuccessAcknowledged(GameObject messageBox) {
 		_navigationController.SendMessage("LoadModifyAccountPasswordLevel", userInputLabel.text);
 		Destroy(messageBox);
 	}

@@ -71,9 +71,9 @@ public class UILoginWindow : UIWindow {
 		_loginSession.DestroyInstance();
 	}
 	
-	private void OnSuccessAcknowledged(GameObject messabeBox) {
+	private void OnSuccessAcknowledged(GameObject messageBox) {
 		_navigationController.SendMessage("LoadMainMenuLevel");
-		Destroy(messabeBox);
+		Destroy(messageBox);
 		
 		_loginSession.DestroyInstance();
 	}
