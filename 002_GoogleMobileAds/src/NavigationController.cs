@@ -64,7 +64,7 @@ public class NavigationController : MonoBehaviour
 	
 	private bool _exitPending;
 
-	private GameObject confimationDialog;
+	private GameObject confirmationDialog;
 
     // Internal vars
     protected MenuController _menuController;
@@ -148,9 +148,9 @@ public class NavigationController : MonoBehaviour
 		if(levelHistory.Count > 0) {
 			levelHistory.RemoveAt(levelHistory.Count - 1);
 			ShowLevel(levelHistory.Count > 0 ? levelHistory[levelHistory.Count - 1] : "MainMenu");
-		} else if(confimationDialog == null) {
-			confimationDialog = NGUITools.AddChild(_windowParent, exitConfirmationDialogPrefab);
-			confimationDialog.GetComponent<UIDialogWindow>().OnUserChoice += OnExitChoice;
+		} else if(confirmationDialog == null) {
+			confirmationDialog = NGUITools.AddChild(_windowParent, exitConfirmationDialogPrefab);
+			confirmationDialog.GetComponent<UIDialogWindow>().OnUserChoice += OnExitChoice;
 		}
 	}
 

@@ -248,9 +248,9 @@ public class PhaseBehavior: BossBehavior
 			return;
 		}
 		
-		float temp = dmgType.CalcDamage(baseDamage, resistances);
+		float dmg = dmgType.CalcDamage(baseDamage, resistances);
 		
-		_currentHealth -= temp;
+		_currentHealth -= dmg;
 		animator.SetInteger("healthPoints", (int)_currentHealth);
 		_currentHealth = _currentHealth < 0.0f ? 0.0f : _currentHealth;
 

@@ -67,9 +67,9 @@ public class PickupBehavior: SpawnBehavior
 		tween.from = 1.0f;
 		tween.to = 0.0f;
 		
-		var eventDele0 = new EventDelegate(OnTweenFinished);
-		eventDele0.oneShot = true;
-		tween.onFinished.Add(eventDele0);
+		var eventDelegate = new EventDelegate(OnTweenFinished);
+		eventDelegate.oneShot = true;
+		tween.onFinished.Add(eventDelegate);
 		
 	}
 	
@@ -102,10 +102,9 @@ public class PickupBehavior: SpawnBehavior
 			
 			if (elapsed < _animationDuration)
 			{
-				Vector3 temp = Vector3.Lerp(_startingPosition, _targetPosition, elapsed / _animationDuration);
-				_anchor.relativeOffset = new Vector2(temp.x, temp.y);
-				Vector3 temp2 = Vector3.Lerp(_startingScale, _targetScale, elapsed / _animationDuration);
-				transform.localScale = temp2;
+				Vector3 position = Vector3.Lerp(_startingPosition, _targetPosition, elapsed / _animationDuration);
+				_anchor.relativeOffset = new Vector2(position.x, position.y);
+				transform.localScale = Vector3.Lerp(_startingScale, _targetScale, elapsed / _animationDuration);
 			}
 			else
 			{
@@ -217,9 +216,9 @@ public class PickupBehavior: SpawnBehavior
 		
 		TweenAlpha tween = UITweener.Begin<TweenAlpha>(glow.gameObject, glowDuration);
 		tween.ignoreTimeScale = false;
-		var eventDele0 = new EventDelegate(OnTweenFinished);
-		eventDele0.oneShot = true;
-		tween.onFinished.Add(eventDele0);
+		var eventDelegate = new EventDelegate(OnTweenFinished);
+		eventDelegate.oneShot = true;
+		tween.onFinished.Add(eventDelegate);
 		
 		if(glowDirection)
 		{
