@@ -33,13 +33,13 @@ public class LoginSession: MonoBehaviour {
 		}
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		Encrypt encrypt = Encrypt.CreateInstance("account");
-		string unencryptedthis = encrypt.HashData(password);
-		string encryptedthis = encrypt.EncryptString(unencryptedthis);
+		string hashedPassword = encrypt.HashData(password);
+		string encryptedPassword = encrypt.EncryptString(hashedPassword);
 		encrypt.DestroyInstance();
 		JSONArray parameters = new JSONArray();
 		parameters.Add(user);
 		parameters.Add(APPLICATION);
-		parameters.Add(encryptedthis);
+		parameters.Add(encryptedPassword);
 		json.SendRequest(_url, "profile.login", parameters, true, "communication", delegate(JSONRPC.ERROR error, JSONObject response) {
 			if(error== JSONRPC.ERROR.HTTP_ERROR || error == JSONRPC.ERROR.TIMEOUT_ERROR) {
 				if(_debug) {
@@ -73,12 +73,12 @@ public class LoginSession: MonoBehaviour {
 		}
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		Encrypt encrypt = Encrypt.CreateInstance("account");
-		string unencryptedthis = encrypt.HashData(password);
-		string encryptedthis = encrypt.EncryptString(unencryptedthis);
+		string hashedPassword = encrypt.HashData(password);
+		string encryptedPassword = encrypt.EncryptString(hashedPassword);
 		encrypt.DestroyInstance();
 		JSONArray parameters = new JSONArray();
 		parameters.Add(user);
-		parameters.Add(encryptedthis);
+		parameters.Add(encryptedPassword);
 		parameters.Add(email);
 		json.SendRequest(_url, "user.addUser", parameters, true, "communication", delegate(JSONRPC.ERROR error, JSONObject response) {
 			if(error== JSONRPC.ERROR.HTTP_ERROR || error == JSONRPC.ERROR.TIMEOUT_ERROR) {
@@ -109,12 +109,12 @@ public class LoginSession: MonoBehaviour {
 	{
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		Encrypt encrypt = Encrypt.CreateInstance("account");
-		string unencryptedthis = encrypt.HashData(password);
-		string encryptedthis = encrypt.EncryptString(unencryptedthis);
+		string hashedPassword = encrypt.HashData(password);
+		string encryptedPassword = encrypt.EncryptString(hashedPassword);
 		encrypt.DestroyInstance();
 		JSONArray parameters = new JSONArray();
 		parameters.Add(user);
-		parameters.Add(encryptedthis);
+		parameters.Add(encryptedPassword);
 		json.SendRequest(_url, "user.deleteUser", parameters, true, "communication",  delegate(JSONRPC.ERROR error, JSONObject response) {
 			if(error== JSONRPC.ERROR.HTTP_ERROR || error == JSONRPC.ERROR.TIMEOUT_ERROR) {
 				if(_debug) {
@@ -206,12 +206,12 @@ public class LoginSession: MonoBehaviour {
 	{
 		JSONRPC json = JSONRPC.CreateInstance(_debug);
 		Encrypt encrypt = Encrypt.CreateInstance("account");
-		string unencryptedthis = encrypt.HashData(newPassword);
-		string encryptedthis = encrypt.EncryptString(unencryptedthis);
+		string hashedPassword = encrypt.HashData(newPassword);
+		string encryptedPassword = encrypt.EncryptString(hashedPassword);
 		encrypt.DestroyInstance();
 		JSONArray parameters = new JSONArray();
 		parameters.Add(user);
-		parameters.Add(encryptedthis);
+		parameters.Add(encryptedPassword);
 		parameters.Add(securityToken);
 		json.SendRequest(_url, "user.changePassword", parameters, true, "communication",  delegate(JSONRPC.ERROR error, JSONObject response) {
 			if(error== JSONRPC.ERROR.HTTP_ERROR || error == JSONRPC.ERROR.TIMEOUT_ERROR) {
