@@ -101,7 +101,7 @@ public class EnhancementsController : MonoBehaviour
 		
 		if (!infinite)
 		{
-			Invoke("CancelEnergyEnhancement", _healthEffectTime);
+			Invoke("CancelEnergyEnhancement", _energyEffectTime);
 		}
 	}
 	

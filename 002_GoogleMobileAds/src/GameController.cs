@@ -59,8 +59,8 @@ public class GameController : MonoBehaviour
 
 		Time.timeScale = 0.0f;
 		
-		((Vignetting) Camera.main.GetComponent<Vignetting>()).enabled = true;
-		((GrayscaleEffect) Camera.main.GetComponent<GrayscaleEffect>()).enabled = true;
+		Camera.main.GetComponent<Vignetting>().enabled = true;
+		Camera.main.GetComponent<GrayscaleEffect>().enabled = true;
 		
 		HUDController.Instance.GameOver();
 	}

@@ -215,11 +215,11 @@ public class GameOverScreen : MonoBehaviour
 		_hudController.SetLoading( true );
 		
 		_stats.GetUserBestScore( _user, _tag,
-			delegate (LeaderboardElement bestScore, bool sucess, int error )
+			delegate (LeaderboardElement bestScore, bool success, int error )
 			{ 
 				_hudController.SetLoading( false );
 			
-				if( sucess )
+				if( success )
 				{
 					// No best score and valid current score, OR better current score than previous
 					if( ( bestScore == null && _score > 0 ) || ( bestScore != null && _score > bestScore.score ) )

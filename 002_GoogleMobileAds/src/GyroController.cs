@@ -12,7 +12,7 @@ public class GyroController : MonoBehaviour
     private Quaternion baseOrientation = Quaternion.Euler(90, 0, 0);
     private Quaternion baseOrientationRotationFix = Quaternion.identity;
 	
-	private Quaternion referanceRotation = Quaternion.identity;
+	private Quaternion referenceRotation = Quaternion.identity;
 
 	protected void Start()
 	{
@@ -32,7 +32,7 @@ public class GyroController : MonoBehaviour
 		
 		transform.rotation = Quaternion.Slerp(
 				transform.rotation, 
-				cameraBase * (ConvertRotation(referanceRotation * Input.gyro.attitude) * GetRotFix()),
+				cameraBase * (ConvertRotation(referenceRotation * Input.gyro.attitude) * GetRotFix()),
 				lowPassFilterFactor);
 	}
 
@@ -120,6 +120,6 @@ public class GyroController : MonoBehaviour
 
     private void RecalculateReferenceRotation()
     {
-        referanceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
+        referenceRotation = Quaternion.Inverse(baseOrientation) * Quaternion.Inverse(calibration);
     }
 }

@@ -1019,7 +1019,7 @@ public class HUDController : MonoBehaviour {
     /// <summary>
     /// Deregister input listener.
     /// </summary>
-    public void DeRegistserInputListener(InputListener inputListener){
+    public void DeRegisterInputListener(InputListener inputListener){
         OnEvent -= inputListener.OnInput;
     }
 
