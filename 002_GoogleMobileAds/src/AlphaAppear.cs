@@ -15,7 +15,7 @@ public class AlphaAppear: AbstractAppear {
 			return;
 		}
 		gameObject.SetActive (true);
-		_widget.alpha = (float)0;
+		_widget.alpha = 0f;
 
 		StartAnimation (true);
 	}

@@ -1,17 +1,17 @@
 using UnityEngine;
 
 public abstract class BasicUserWindow : MonoBehaviour {
-	private static LoginSession __loginSesssion;
+	private static LoginSession __loginSession;
 	public UITable sideButtons;
 	public UILabel errorLabel;
 	
 	protected LoginSession _LoginSession {
 		get {
-			if (__loginSesssion == null) {
+			if (__loginSession == null) {
 				string url = PlayerPrefs.GetString("accountsURL");
-				__loginSesssion = LoginSession.CreateInstance(url, false);
+				__loginSession = LoginSession.CreateInstance(url, false);
 			}
-			return __loginSesssion;
+			return __loginSession;
 		}
 	}
 	protected AudioController _audioController;
