@@ -51,7 +51,7 @@ public class BlurBehavior: BossBehavior
 
 		_rnd = new System.Random((int) Time.time);
 		name = "Blur";
-		_maxResDict[0] = true;
+		_maxResDict[(int)DamageType.DmgType.DMGTYPE_SKILL] = true;
 		_audio = AudioController.Instance;
 		animator.enabled = false;
 
@@ -216,9 +216,9 @@ public class BlurBehavior: BossBehavior
 				
 				for (int j = 0; j < sourceMaterials.Length; j++)
 				{
-					string rendMaterilaName = rendMaterials[i].name;
+					string rendMaterialName = rendMaterials[i].name;
 					string copyMaterialName = sourceMaterials[j].name + " (Instance)";
-					if (rendMaterilaName == copyMaterialName)
+					if (rendMaterialName == copyMaterialName)
 					{
 						Destroy(rendMaterials[i]);
 						rendMaterials[i] = destinationMaterials[j];
@@ -473,8 +473,7 @@ public class BlurBehavior: BossBehavior
 		if (_copy == false)
 		{
 			_health = _health < 0f ? 0f : _health;
-			BossHealthEvent evet = new BossHealthEvent(this, _health / _iHealth);
-			_playerController.OnBossEvent(evet);
+			_playerController.OnBossEvent(new BossHealthEvent(this, _health / _iHealth));
 		}
 
 		if (_health <= 0)

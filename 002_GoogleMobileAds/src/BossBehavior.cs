@@ -26,9 +26,9 @@ public class BossBehavior : SoldierBehavior, IDamagable
 		}
 
 		_bosses.Add(this);
-		_maxResDict[0] = false;
-		_maxResDict[2] = false;
-		_maxResDict[1] = false;
+		_maxResDict[(int)DamageType.DmgType.DMGTYPE_SKILL] = false;
+		_maxResDict[(int)DamageType.DmgType.DMGTYPE_EXPL] = false;
+		_maxResDict[(int)DamageType.DmgType.DMGTYPE_PROJ] = false;
 		_playerController = PlayerController.Instance;
 	}
 

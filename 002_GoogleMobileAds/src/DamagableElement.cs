@@ -41,9 +41,9 @@ public class DamagableElement : MonoBehaviour, IDamagable
 			smoke.Stop();
 		}
 
-		_maxResDict[0] = false;
-		_maxResDict[2] = false;
-		_maxResDict[1] = false;
+		_maxResDict[(int) DamageType.DmgType.DMGTYPE_SKILL] = false;
+		_maxResDict[(int) DamageType.DmgType.DMGTYPE_EXPL] = false;
+		_maxResDict[(int) DamageType.DmgType.DMGTYPE_PROJ] = false;
 		DisableColliders();
 	}
 

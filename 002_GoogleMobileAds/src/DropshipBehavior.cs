@@ -27,7 +27,7 @@ public class DropshipBehavior : BossBehavior
 		base.Awake();
 		name = "Dropship";
 		
-		_maxResDict[0] = true;
+		_maxResDict[(int) DamageType.DmgType.DMGTYPE_SKILL] = true;
 				
 		animator.enabled = false;
 		explosionPrefab.SetActive(false);		

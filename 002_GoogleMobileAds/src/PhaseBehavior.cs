@@ -39,7 +39,7 @@ public class PhaseBehavior: BossBehavior
 
 		name = "Phase";
 
-		_maxResDict[0] = true;
+		_maxResDict[(int)DamageType.DmgType.DMGTYPE_SKILL] = true;
 		_healthStates = 3;
 		_currentHealthState = 0;
 
