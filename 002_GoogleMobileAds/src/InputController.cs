@@ -118,8 +118,7 @@ public class InputController : MonoBehaviour, ScreenListener
     /// </summary>
     protected void Awake()
     {
-        InputController inputController = Instance;
-        if (this == inputController)
+        if (this == Instance)
         {
             InitializeController();
         }
@@ -209,7 +208,7 @@ public class InputController : MonoBehaviour, ScreenListener
     {
         if (Application.isPlaying && _sceneController != null)
         {
-            _sceneController.DeRegisterScreenListener(this as ScreenListener);
+            _sceneController.DeRegisterScreenListener(this);
         }
         OnEvent = null;
     }
@@ -292,9 +291,9 @@ public class InputController : MonoBehaviour, ScreenListener
         Vector2 currentPosition = UICamera.currentTouch.pos;
         Vector2 previousPosition = currentPosition - delta;
 
-        Vector2 previousPitchYaw = ScreenPositionToCameraAngle(currentPosition);
-        Vector2 currentPitchYaw = ScreenPositionToCameraAngle(previousPosition);
-        Vector2 deltaPitchYaw = currentPitchYaw - previousPitchYaw;
+        Vector2 currentPitchYaw = ScreenPositionToCameraAngle(currentPosition);
+        Vector2 previousPitchYaw = ScreenPositionToCameraAngle(previousPosition);
+        Vector2 deltaPitchYaw = previousPitchYaw - currentPitchYaw;
 
         float currentCameraPitch = _mainCamera.transform.eulerAngles.x;
         currentCameraPitch += -deltaPitchYaw.y;
