@@ -84,9 +84,9 @@ public class LevelData : ImportData
         if (obj != null)
         {
             GameObject go = obj as GameObject;
-            LevelAssetDescription asd = go.GetComponent<LevelAssetDescription>();
-            asd.unlockType = unlockType;
-            asd.unlockAmount = unlockAmount;
+            LevelAssetDescription assetDescription = go.GetComponent<LevelAssetDescription>();
+            assetDescription.unlockType = unlockType;
+            assetDescription.unlockAmount = unlockAmount;
         }
     }
 }

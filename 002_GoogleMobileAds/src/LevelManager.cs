@@ -312,9 +312,9 @@ public class LevelManager
         foreach (Object obj in objects)
         {
             GameObject levelPrefab = obj as GameObject;
-            LevelAssetDescription asd =
+            LevelAssetDescription assetDescription =
                 levelPrefab.GetComponent<LevelAssetDescription>();
-            loadedLevels.Add(asd.levelName, asd);
+            loadedLevels.Add(assetDescription.levelName, assetDescription);
         }
 
         return loadedLevels;
