@@ -139,7 +139,7 @@ public class SpawnController : MonoBehaviour {
 			
 			for(int i=0;i<activeSequence.spawns.Count;i++)
 			{
-				SpawnData sData = ((SpawnData)activeSequence.spawns[i]);
+				SpawnData sData = activeSequence.spawns[i];
 				
 				if(sData.prev.Length==1 && sData.prev[0]==-1)
 				{
@@ -422,7 +422,7 @@ public class SpawnController : MonoBehaviour {
 					}
 					foreach(int i in sData.children)
 					{
-						SpawnData childSData = ((SpawnData)activeSequence.spawns[i]);
+						SpawnData childSData = activeSequence.spawns[i];
 						
 						// Update the spawns with the events
 						switch(eventStr)

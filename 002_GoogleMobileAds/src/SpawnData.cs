@@ -124,7 +124,7 @@ public class SpawnData : ImportData
             FillMutatorTable();
             foreach (string key in mutators.Keys)
             {
-                Mutator mutator = (Mutator)mutators[key];
+                Mutator mutator = mutators[key];
                 string[] op = new string[2];
 
                 if (mutator.bRand)
@@ -136,12 +136,12 @@ public class SpawnData : ImportData
                 }
                 else
                 {
-                    int prevOp = rnd.Next(0, mutator.mOps.Length);
+                    int opIndex = rnd.Next(0, mutator.mOps.Length);
 
-                    op[0] = mutator.mOps[prevOp];
-                    if (prevOp < mutator.mValues.Length)
+                    op[0] = mutator.mOps[opIndex];
+                    if (opIndex < mutator.mValues.Length)
                     {
-                        op[1] = mutator.mValues[prevOp].ToString();
+                        op[1] = mutator.mValues[opIndex].ToString();
                     }
                     else
                     {

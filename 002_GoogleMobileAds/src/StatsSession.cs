@@ -47,7 +47,7 @@ public class StatsSession : MonoBehaviour
 		go.hideFlags = HideFlags.HideAndDontSave;
 
 		// Attach script.
-		StatsSession o = go.AddComponent<StatsSession>() as StatsSession;
+		StatsSession o = go.AddComponent<StatsSession>();
 		o._url = url;
 		o._debug = debug;
 

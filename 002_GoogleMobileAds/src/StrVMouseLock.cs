@@ -66,7 +66,7 @@ public class StrVMouseLock : MonoBehaviour
             screenWidth = Screen.width;
             aspectRatio = (float)screenWidth / (float)screenHeight;
 
-            center = new Vector3((int)(screenWidth / 2), (int)(screenHeight / 2));
+            center = new Vector3(screenWidth / 2, screenHeight / 2);
             distance = (float)(screenHeight / 2) / Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2);
         }
 
@@ -134,7 +134,7 @@ public class StrVMouseLock : MonoBehaviour
         }
 
         aspectRatio = (float)screenWidth / (float)screenHeight;
-        center = new Vector3((int)(screenWidth / 2), (int)(screenHeight / 2));
+        center = new Vector3(screenWidth / 2, screenHeight / 2);
         distance = (float)(screenHeight / 2) / Mathf.Tan(camera.fieldOfView * Mathf.Deg2Rad / 2);
 
         inputCheck = (InputCheck)this.GetComponent("InputCheck");
