@@ -23,7 +23,7 @@ public class PickupController: MonoBehaviour
 				
 				if (_instance == null)
 				{
-					GameObject container = (GameObject)(GameObject)Instantiate(PrefabDictionary.controllerDictionary.GetPrefabByName("PickupController"));
+					GameObject container = (GameObject)Instantiate(PrefabDictionary.controllerDictionary.GetPrefabByName("PickupController"));
 					container.name = "PickupController";
 					_instance = container.GetComponent<PickupController>();
 				}

@@ -27,14 +27,14 @@ public class PrefabDictionary : ScriptableObject
 	}
 
 	public GameObject GetPrefabByPosition(int i){
-		GameObject destiredPrefab = null;
+		GameObject desiredPrefab = null;
 		try{							
-			destiredPrefab = prefabs[i];
+			desiredPrefab = prefabs[i];
 		}catch(System.Exception e){
 			Debug.LogWarning("Exception caught: " + e.GetType().ToString() + ": " + e.Message);
 		}
 
-		return destiredPrefab;
+		return desiredPrefab;
 	}
 
 	public GameObject GetPrefabByName(string name){

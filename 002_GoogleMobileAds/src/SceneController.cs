@@ -107,9 +107,9 @@ public class SceneController : MonoBehaviour {
 		Screen.sleepTimeout = SleepTimeout.NeverSleep;
 
 		if (this.isStatsAllowed) {
-			PlayerPrefs.SetInt ("isStatsAllowed", (int)1);
+			PlayerPrefs.SetInt ("isStatsAllowed", 1);
 		} else {
-			PlayerPrefs.SetInt ("isStatsAllowed", (int)0);
+			PlayerPrefs.SetInt ("isStatsAllowed", 0);
 		}
 
 		switch (this.nodeJSMode) {
