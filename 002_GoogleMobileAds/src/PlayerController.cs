@@ -14,7 +14,7 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
     protected Dictionary<string, int> _enhancements;
 
     protected Weapon _primaryWeapon;
-    protected Weapon _secundaryWeapon;
+    protected Weapon _secondaryWeapon;
     protected Weapon _currentWeapon;
     protected Weapon _alternativeWeapon;
     
@@ -116,29 +116,29 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 	}
 	
 	protected void InitializeWeapon() {
-        GameObject weaponPrefab = NGUITools.AddChild(gameObject, PickupController.Instance.weaponStandardPrefab);
-        weaponPrefab.name = "StandardWeapon";
+        GameObject weaponObject = NGUITools.AddChild(gameObject, PickupController.Instance.weaponStandardPrefab);
+        weaponObject.name = "StandardWeapon";
 
-        _primaryWeapon = weaponPrefab.GetComponent<Weapon>();
+        _primaryWeapon = weaponObject.GetComponent<Weapon>();
         _currentWeapon = _primaryWeapon;
-        _alternativeWeapon = _secundaryWeapon;
+        _alternativeWeapon = _secondaryWeapon;
         _currentWeapon.Init();
 	}
 
     public void SetStandardWeapon() {
         _currentWeapon = _primaryWeapon;
-        if (_secundaryWeapon.GetCurrentAmmo() <= 0)
-            _alternativeWeapon = _secundaryWeapon = null;
+        if (_secondaryWeapon.GetCurrentAmmo() <= 0)
+            _alternativeWeapon = _secondaryWeapon = null;
         else
-            _alternativeWeapon = _secundaryWeapon;
+            _alternativeWeapon = _secondaryWeapon;
         _hudController.ChangeWeapon();
     }
 
 	public void SwitchWeapon() {
         if (_currentWeapon == _primaryWeapon)
         {
-            if (_secundaryWeapon != null) {
-                _currentWeapon = _secundaryWeapon;
+            if (_secondaryWeapon != null) {
+                _currentWeapon = _secondaryWeapon;
                 _alternativeWeapon = _primaryWeapon;
             }
             else
@@ -147,7 +147,7 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 		else
         {
             _currentWeapon = _primaryWeapon;
-            _alternativeWeapon = _secundaryWeapon;
+            _alternativeWeapon = _secondaryWeapon;
         }
 		_hudController.ChangeWeapon();
 	}
@@ -312,8 +312,8 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 	}
 	
 	public void SetNewWeapon(Weapon wt) {
-		_secundaryWeapon = wt;
-		_currentWeapon = _secundaryWeapon;
+		_secondaryWeapon = wt;
+		_currentWeapon = _secondaryWeapon;
 		_alternativeWeapon = _primaryWeapon;
 		_currentWeapon.Init();
 		_hudController.ChangeWeapon();
@@ -643,10 +643,10 @@ public class PlayerController : MonoBehaviour, ScreenListener, InputListener {
 		case PickupBehavior.PickupType.Weapon:
 				GameObject weaponPrefab = pickup.GetWeaponPrefab();
 				if(weaponPrefab != null) {
-					GameObject tmpObj = NGUITools.AddChild(gameObject, weaponPrefab);
-					tmpObj.name = "BonusWeapon";
+					GameObject weaponObject = NGUITools.AddChild(gameObject, weaponPrefab);
+					weaponObject.name = "BonusWeapon";
 					
-					SetNewWeapon(tmpObj.GetComponent<Weapon>());
+					SetNewWeapon(weaponObject.GetComponent<Weapon>());
 				}
 			break;
 		}
