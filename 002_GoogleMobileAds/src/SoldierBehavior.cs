@@ -52,7 +52,7 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 	protected ParticleSystem _shotParticleSystem;
 	protected ParticleSystem _aimParticleSystem;
 	// Controllers
-	protected GameObject hf;
+	protected GameObject _player;
 	protected GameObject _hudController;
 	
 	//-- Animations
@@ -80,7 +80,7 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 	protected override void Start()
 	{
 		base.Start();
-		hf = PlayerController.Instance.gameObject;
+		_player = PlayerController.Instance.gameObject;
 		_hudController = HUDController.Instance.gameObject;
 		if(_audio == null) _audio = AudioController.Instance;
 		SetVisible(false);
@@ -165,7 +165,7 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 		
 		Invoke("StopParticleSystem", shotDuration);
 		
-		hf.SendMessage("ApplyDamage",gameObject);
+		_player.SendMessage("ApplyDamage",gameObject);
 		
 		_hasShot = true;
 	}
@@ -216,9 +216,9 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 		dropHealth = data.dropHealth;
 		shieldStepSize = data.shieldStepSize;
 		resistances = new float[3];
-		resistances[2] = data.explosionRes;
-		resistances[1] = data.projectileRes;
-		resistances[0] = data.skillRes;
+		resistances[(int)DamageType.DmgType.DMGTYPE_EXPL] = data.explosionRes;
+		resistances[(int)DamageType.DmgType.DMGTYPE_PROJ] = data.projectileRes;
+		resistances[(int)DamageType.DmgType.DMGTYPE_SKILL] = data.skillRes;
 	}
 	
 	protected void ApplyModifiers(Hashtable modifiers)
@@ -238,13 +238,13 @@ public class SoldierBehavior : SpawnBehavior, IDamagable
 				initialTime = ApplyModifier(initialTime,(string[])entry.Value);
 				break;
 			case "skill_res":
-				resistances[0] = ApplyModifier(resistances[0],(string[])entry.Value);
+				resistances[(int)DamageType.DmgType.DMGTYPE_SKILL] = ApplyModifier(resistances[(int)DamageType.DmgType.DMGTYPE_SKILL],(string[])entry.Value);
 				break;
 			case "projectile_res":
-				resistances[1] = ApplyModifier(resistances[1],(string[])entry.Value);
+				resistances[(int)DamageType.DmgType.DMGTYPE_PROJ] = ApplyModifier(resistances[(int)DamageType.DmgType.DMGTYPE_PROJ],(string[])entry.Value);
 				break;
 			case "explosion_res":
-				resistances[2] = ApplyModifier(resistances[2],(string[])entry.Value);
+				resistances[(int)DamageType.DmgType.DMGTYPE_EXPL] = ApplyModifier(resistances[(int)DamageType.DmgType.DMGTYPE_EXPL],(string[])entry.Value);
 				break;
 			case "shield_step_size":
 				shieldStepSize = ApplyModifier(shieldStepSize,(string[])entry.Value);

@@ -194,7 +194,7 @@ public class StandardSoldierBehavior : SoldierBehavior, IDamagable
             
             _lastDeathTime = Time.time;
             SpawnController.Instance.SpawnEvent(_spawnEvent, id, "death");
-            hf.SendMessage("EnemyKilled", this);
+            _player.SendMessage("EnemyKilled", this);
             _audio.Play("enemyDie", gameObject.transform.position, false, 0, -1);
 
             int say = rnd.Next(5);
