@@ -17,7 +17,7 @@ public static class TransformExtensions{
 				// enumerate a changing hierarchy.
 				Transform[] copy = new Transform[numc];
 				int u = 0;
-				foreach(Transform c in tr.transform)
+				foreach(Transform c in tr)
 					copy[u++] = c;
 				
 				foreach(Transform c in copy)
